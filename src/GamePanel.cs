@@ -193,7 +193,7 @@ public class GamePanel : MonoBehaviour {
 		}
 		// Only the first main chapter runs the tutorial, which hides the action buttons and
 		// reveals them one by one in TeachGame.
-		if (DataManager.CurChapterLevel == 0 && DataManager.CurChapterType == ChapterTypeEnum.MainTopic) {
+		if (DataManager.CurChapterLevel == 0 && DataManager.CurChapterType == ChapterTypeEnum.Main) {
 			//教学
 			DataManager.Self.IsTeachGame = false;
 			UIManager.Self.TeachPanelScropt.TeachType = TeachTypeEnum.Null;

@@ -33,20 +33,24 @@ public static class Game
         Gameplay.BuildDataManager();
         new GameObject("JavaInterface").AddComponent<Payment>();
 
+        // The canvas is a hundredth of a world unit a pixel, as a camera canvas would be.
         RectTransform canvasRTF = Ui.Node("Canvas", null);
-        canvasRTF.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+        canvasRTF.localScale = new Vector3(0.01f, 0.01f, 0.01f);
         canvasRTF.sizeDelta = new Vector2(Screen.width, Screen.height);
         UIManager theUIManager = canvasRTF.gameObject.AddComponent<UIManager>();
         GameObject cameraObj = new GameObject("UICamera");
         cameraObj.layer = LayerMask.NameToLayer("UI");
         theUIManager.UICamera = cameraObj.AddComponent<Camera>();
         theUIManager.UICamera.orthographic = true;
+        theUIManager.UICamera.orthographicSize = Screen.height / 2 * 0.01f;
         theUIManager.UICamera.depth = 1;
         cameraObj.transform.SetParent(canvasRTF, false);
+        cameraObj.transform.localPosition = new Vector3(0, 0, -100);
         theUIManager.YellowNumSprites = Ui.Sprites("YellowNum", 10);
         theUIManager.RedNumSprites = Ui.Sprites("RedNum", 10);
         theUIManager.WhiteNumSprites = Ui.Sprites("WhiteNum", 10);
 
+        Gameplay.BuildObjectBufferPanel(canvasRTF);
         GamePanels.Build(theUIManager, canvasRTF);
         MapPanels.Build(theUIManager, canvasRTF);
     }

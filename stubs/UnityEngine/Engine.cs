@@ -241,7 +241,8 @@ namespace UnityEngine
                 if (!i.Owner.Destroyed) i.Owner.Call(i.Method);
             }
             foreach (Component c in SceneComponents()) if (c is IFrameUpdate u && !c.Destroyed && c.gameObject.activeInHierarchy) u.FrameUpdate();
-            Physics.Step();
+            // Physics steps on scaled time: while it is stopped there are no trigger events.
+            if (Time.deltaTime > 0) Physics.Step();
 
             foreach (MonoBehaviour m in Behaviours()) if (m.isActiveAndEnabled) m.Call("LateUpdate");
             GUILayout.BeginFrame();

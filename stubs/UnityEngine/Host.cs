@@ -115,7 +115,9 @@ namespace UnityEngine
             foreach (GameObject go in ActiveObjects())
                 if (Matches(go, name) && (trigger = go.GetComponent<EventTrigger>()) != null) break;
             if (trigger == null) { Debug.Log("no drag target " + name); return; }
-            Vector3 start = trigger.transform.position;
+            // A screen canvas: the root's centre is the screen's centre.
+            Transform root = trigger.transform.root;
+            Vector3 start = root.InverseTransformPoint(trigger.transform.position) + new Vector3(Screen.width / 2, Screen.height / 2, 0);
             Input.mousePosition = new Vector3(start.x, start.y, 0);
             trigger.Send(EventTriggerType.BeginDrag, new PointerEventData { position = Input.mousePosition });
             Frame(FrameTime);

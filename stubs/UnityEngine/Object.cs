@@ -12,7 +12,8 @@ namespace UnityEngine
         static int NextId;
         readonly int Id = ++NextId;
         internal bool Destroyed;
-        public string name { get; set; }
+        string Name;
+        public virtual string name { get { return Name; } set { Name = value; } }
 
         public int GetInstanceID() { return Id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -175,11 +176,11 @@ namespace UnityEngine
 
     public partial class Component : Object
     {
-        GameObject Owner;
+        [NonSerialized] GameObject Owner;
         internal virtual void Attach(GameObject go) { Owner = go; }
         public GameObject gameObject { get { return Owner; } }
         public Transform transform { get { return Owner.transform; } }
-        public new string name { get { return Owner.name; } set { Owner.name = value; } }
+        public override string name { get { return Owner.name; } set { Owner.name = value; } }
         public string tag { get { return Owner.tag; } set { Owner.tag = value; } }
         public bool CompareTag(string t) { return Owner.tag == t; }
         // Unity 4's shortcut properties.

@@ -9,7 +9,7 @@ namespace UnityEngine
 
     public partial class Transform : Component, IEnumerable
     {
-        internal Transform Parent;
+        [System.NonSerialized] internal Transform Parent;
         internal readonly List<Transform> Children = new List<Transform>();
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;

@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Gameplay
 {
     static GameObject ZombieHpObj, PlayerObj, ProtegeObj, CoinObj, CriticalTextObj, BarrelBoomObj;
-    // Normal, Spit, Blast, Skill, Bomber, Boss
+    // Normal, Spit, Blast, Caster (skill and slow), Bomber, Boss
     static GameObject[] ZombieObjs;
     // Bomb, Bullet, Gear, GunBox, HP, Shield, as Prop.PropI
     static GameObject[] PropObjs;
@@ -227,19 +227,19 @@ public static class Gameplay
 
     static GameObject[] BuildZombies()
     {
-        GameObject spitObj = Effect("ZombieBullent1", 3, 5);
+        GameObject spitObj = Effect("SpitBullent", 3, 5);
         ZombieBullent1 spit = spitObj.AddComponent<ZombieBullent1>();
         spit.Speed = 8;
         spit.StartAC = Ui.Clip("Spit");
         spit.ZombieLevels = Array.ConvertAll(LevelNumbers(6, 0.25f), n => new ZombieBullent1.ZombieLevelClass { Attack = n });
         spit.BombEffect = ZombieEffectObj("PoisonEffect", ZombieEffect.EffectTypeEnum.Poison, 2, 3);
 
-        GameObject blastObj = Effect("ZombieBullent2", 1, 5);
+        GameObject blastObj = Effect("BlastBullent", 1, 5);
         ZombieBullent2 blast = blastObj.AddComponent<ZombieBullent2>();
         blast.StartAC = Ui.Clip("Blast");
         blast.ZombieLevels = Array.ConvertAll(LevelNumbers(8, 0.25f), n => new ZombieBullent2.ZombieLevelClass { Attack = n });
 
-        GameObject skillObj = Effect("ZombieSkill", 1.5f, 5);
+        GameObject skillObj = Effect("SkillEffect", 1.5f, 5);
         ZombieSkill skill = skillObj.AddComponent<ZombieSkill>();
         skill.EffectDistance = 3.5f;
         skill.EffectWaitTime = 0.5f;

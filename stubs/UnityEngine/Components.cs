@@ -55,6 +55,9 @@ namespace UnityEngine
         public int GetInteger(string name) { return Parameters.TryGetValue(name, out float v) ? (int)v : 0; }
         public float GetFloat(string name) { return Parameters.TryGetValue(name, out float v) ? v : 0; }
 
+        /// <summary>Back to the default states and parameters, as when its object is deactivated.</summary>
+        public void Rebind() { Parameters.Clear(); Current.Clear(); StateTime.Clear(); }
+
         public void Play(string stateName) { Play(stateName, -1, 0); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0); }
         public void Play(string stateName, int layer, float normalizedTime)

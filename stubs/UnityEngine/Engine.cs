@@ -12,7 +12,7 @@ namespace UnityEngine
     public static partial class Engine
     {
         public enum Phase { Now, AfterUpdate, EndOfFrame }
-        internal class Invocation { public MonoBehaviour Owner; public string Method; public float At, Repeat; }
+        internal class Invocation { public MonoBehaviour Owner; public string Method; public float At, Repeat; public int Frame = Time.frameCount; }
 
         static List<GameObject> Objects = new List<GameObject>();
         static List<GameObject> PendingWake = new List<GameObject>();
@@ -129,6 +129,7 @@ namespace UnityEngine
                 if (nowActive) { if (g.activeInHierarchy) WakeObject(g); continue; }
                 foreach (Component c in g.Components.ToArray())
                 {
+                    if (c is Animator a) a.Rebind();
                     if (!(c is MonoBehaviour m)) continue;
                     foreach (Coroutine r in Routines) if (r.Owner == m) r.Done = true;
                     if (m.EnableSent) { m.EnableSent = false; m.Call("OnDisable"); }
@@ -236,7 +237,8 @@ namespace UnityEngine
             StepRoutines(Phase.AfterUpdate);
             foreach (Invocation i in Invokes.ToArray())
             {
-                if (Time.time < i.At || !Invokes.Contains(i)) continue;
+                // An invoke made during this frame runs from the next one on.
+                if (Time.time < i.At || i.Frame >= Time.frameCount || !Invokes.Contains(i)) continue;
                 if (i.Repeat < 0) Invokes.Remove(i); else i.At += Math.Max(i.Repeat, 0.0001f);
                 if (!i.Owner.Destroyed) i.Owner.Call(i.Method);
             }

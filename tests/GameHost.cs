@@ -14,8 +14,14 @@ public class GameHost : IDisposable
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     readonly StringWriter Output = new StringWriter();
 
-    public GameHost(bool sdkDemo = false)
+    /// <summary>Starts the game; save lines ("SaveCoin=900") stand for a PlayerPrefs file the game wrote before.</summary>
+    public GameHost(bool sdkDemo, params string[] save)
     {
+        if (save.Length > 0)
+        {
+            Directory.CreateDirectory(DataPath);
+            File.WriteAllLines(Path.Combine(DataPath, "PlayerPrefs.txt"), Array.ConvertAll(save, l => l.Replace('=', '\t')));
+        }
         Debug.Out = Output;
         UnityEngine.Random.InitState(1);
         Start(sdkDemo);
@@ -34,6 +40,8 @@ public class GameHost : IDisposable
         Do("quit");
         Start(false);
     }
+
+    public GameHost(params string[] save) : this(false, save) { }
 
     /// <summary>Runs the commands and returns what they printed.</summary>
     public string Do(params string[] commands)

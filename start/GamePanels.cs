@@ -227,7 +227,8 @@ public static class GamePanels
         bag.GunListParentTF = Ui.Node("GunList", gunListObjTF);
         bag.GunListParentTF.localPosition = new Vector3(-240, 0, 0);
         bag.GunItems = new BagPanel.GunItemClass[9];
-        int[] gunPrices = { 0, 500, 1000, 2000, 3000, 5000, 6, 8, 10 };
+        // The bag tutorial's first step buys gun 1: the first day's smallest reward (200) pays for it.
+        int[] gunPrices = { 0, 200, 1000, 2000, 3000, 5000, 6, 8, 10 };
         for (int i = 0; i < bag.GunItems.Length; i++)
         {
             bag.GunItems[i] = new BagPanel.GunItemClass { PriceNum = gunPrices[i], IsRmb = i >= 6 };

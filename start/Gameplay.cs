@@ -245,8 +245,10 @@ public static class Gameplay
         skill.EffectWaitTime = 0.5f;
         skill.ZombieLevels = Array.ConvertAll(LevelNumbers(6, 0.25f), n => new ZombieSkill.ZombieLevelClass { Attack = n });
 
-        GameObject slowObj = ZombieEffectObj("SlowEffect", ZombieEffect.EffectTypeEnum.Speed, 2.5f, 4);
-        GameObject burstObj = ZombieEffectObj("BomberEffect", ZombieEffect.EffectTypeEnum.Attack, 3, 1);
+        // The slow lands halfway along the caster's reach of 6 and spreads over the rest of it.
+        GameObject slowObj = ZombieEffectObj("SlowEffect", ZombieEffect.EffectTypeEnum.Speed, 4, 4);
+        // The self-destruct's burst is all the damage a bomber does.
+        GameObject burstObj = ZombieEffectObj("BomberEffect", ZombieEffect.EffectTypeEnum.Attack, 3, 20);
         GameObject[] effectObjs = { Effect("DeadEffect1", 2, 5), Effect("DeadEffect2", 1, 5), Effect("DirectAttackEffect", 0.5f, 5) };
 
         GameObject normal = ZombieObj("ZombieNormal", "Zombie", 30, 5, 2.5f, 10, false, effectObjs, Attack(1.5f, 1, null));

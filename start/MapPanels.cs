@@ -121,6 +121,11 @@ public static class MapPanels
         Ui.Text("DayLabel", panelTF, "Day");
         panel.DayNumImages = Ui.Digits("DayNum", panelTF, 2, true);
         panel.DayNumSpriteType = NumSpriteTypeEnum.Yellow;
+        // The panel redraws a counter only when it differs from the value last drawn, which starts
+        // at 0, so each starts drawn as 0.
+        ui.SetImageNumber(0, panel.PlayerLevelNumImages, panel.PlayerLevelNumSpriteType, true, false);
+        ui.SetImageNumber(0, panel.DayNumImages, panel.DayNumSpriteType, true, false);
+        panel.ExpImage.fillAmount = 0;
         panel.CoinText = Ui.Text("CoinText", panelTF, "0");
         panel.CoinAddBtn1 = Ui.Button("CoinAddBtn", panelTF, "+");
         panel.BagBtn = Ui.Button("BagBtn", panelTF, "Bag");

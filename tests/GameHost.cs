@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,9 +31,30 @@ public class GameHost : IDisposable
 
     void Start(bool sdkDemo)
     {
+        ResetStatics();
         if (sdkDemo) Game.BootSdkDemo(DataPath);
         else Game.Boot(DataPath);
         Engine.Frame(Engine.FrameTime);
+    }
+
+    static List<KeyValuePair<FieldInfo, object>> InitialStatics;
+
+    /// <summary>
+    /// The game's static fields start over as in a new process: each gets back the value it had
+    /// before the first game ran (arrays as fresh copies).
+    /// </summary>
+    static void ResetStatics()
+    {
+        if (InitialStatics == null)
+        {
+            InitialStatics = new List<KeyValuePair<FieldInfo, object>>();
+            foreach (Type type in typeof(DataManager).Assembly.GetTypes())
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral && !field.IsInitOnly && !type.IsGenericTypeDefinition)
+                        InitialStatics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null) is Array a ? a.Clone() : field.GetValue(null)));
+        }
+        foreach (KeyValuePair<FieldInfo, object> pair in InitialStatics)
+            pair.Key.SetValue(null, pair.Value is Array a ? a.Clone() : pair.Value);
     }
 
     /// <summary>Quits (saving PlayerPrefs) and starts the game again on the same save.</summary>

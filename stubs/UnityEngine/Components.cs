@@ -49,18 +49,13 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Parameters[name] = value ? 1 : 0; }
         public void SetInteger(string name, int value) { Parameters[name] = value; }
         public void SetFloat(string name, float value) { Parameters[name] = value; }
-        public void SetTrigger(string name) { Parameters[name] = 1; }
-        public void ResetTrigger(string name) { Parameters[name] = 0; }
         public bool GetBool(string name) { return Parameters.TryGetValue(name, out float v) && v != 0; }
         public int GetInteger(string name) { return Parameters.TryGetValue(name, out float v) ? (int)v : 0; }
-        public float GetFloat(string name) { return Parameters.TryGetValue(name, out float v) ? v : 0; }
 
         /// <summary>Back to the default states and parameters, as when its object is deactivated.</summary>
         public void Rebind() { Parameters.Clear(); Current.Clear(); StateTime.Clear(); }
 
-        public void Play(string stateName) { Play(stateName, -1, 0); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0); }
-        public void Play(string stateName, int layer, float normalizedTime)
+        void Play(string stateName, int layer, float normalizedTime)
         {
             if (runtimeAnimatorController == null) return;
             foreach (KeyValuePair<int, List<RuntimeAnimatorController.State>> l in runtimeAnimatorController.States)
@@ -109,16 +104,9 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public Color backgroundColor { get; set; }
-        public RenderTexture targetTexture { get; set; }
         public float aspect { get { return Screen.width * rect.width / Math.Max(1f, Screen.height * rect.height); } }
-        public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
-        public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
 
         public static Camera main
         {
@@ -153,11 +141,6 @@ namespace UnityEngine
             return transform.position + transform.rotation * new Vector3(nx * halfH * aspect, ny * halfH, s.z);
         }
 
-        public Ray ScreenPointToRay(Vector3 s)
-        {
-            Vector3 far = ScreenToWorldPoint(new Vector3(s.x, s.y, 1));
-            return orthographic ? new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, 0)), transform.forward) : new Ray(transform.position, far - transform.position);
-        }
     }
 
     public partial class Texture : Object
@@ -168,10 +151,6 @@ namespace UnityEngine
     public partial class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-    public partial class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     public partial class Sprite : Object
@@ -184,13 +163,10 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Texture> Textures = new Dictionary<string, Texture>();
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Material() { }
         public Material(Material source) { name = source.name; color = source.color; foreach (var p in source.Textures) Textures[p.Key] = p.Value; }
         public void SetTexture(string property, Texture texture) { Textures[property] = texture; }
         public void SetTexture(int nameID, Texture texture) { Textures["#" + nameID] = texture; }
-        public Texture GetTexture(string property) { return Textures.TryGetValue(property, out Texture t) ? t : null; }
-        public void SetColor(string property, Color c) { if (property == "_Color") color = c; }
     }
 
     public partial class Renderer : Component
@@ -208,31 +184,20 @@ namespace UnityEngine
             }
             set { Instance = value; sharedMaterial = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
     public partial class MeshRenderer : Renderer { }
-    public partial class SkinnedMeshRenderer : Renderer { }
 
-    public partial class AudioClip : Object
-    {
-        public float length { get; set; } = 1;
-    }
+    public partial class AudioClip : Object { }
 
     public partial class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         [NonSerialized] bool Playing;
         public bool isPlaying { get { return Playing; } }
         public void Play() { Playing = clip != null; }
         public void Stop() { Playing = false; }
-        public void Pause() { Playing = false; }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
@@ -251,13 +216,10 @@ namespace UnityEngine
         [NonSerialized] int LastFrame = -2;
         public float time { get { return PlayTime; } }
         public bool isPlaying { get { return Playing; } }
-        public bool isStopped { get { return !Playing; } }
         public void Play() { Play(true); }
         public void Play(bool withChildren) { Playing = true; PlayTime = 0; }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { Playing = false; }
-        public void Pause() { Playing = false; }
-        public void Clear() { }
         public void Simulate(float t) { Simulate(t, true, true); }
         public void Simulate(float t, bool withChildren, bool restart)
         {

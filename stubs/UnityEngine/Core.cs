@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
         internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; }
         internal static void Advance(float dt)
@@ -42,13 +41,8 @@ namespace UnityEngine
         /// <summary>Where logs and the host's output go; a test may point it at a writer of its own.</summary>
         public static TextWriter Out = Console.Out;
         public static void Log(object message) { Out.WriteLine(message); }
-        public static void LogWarning(object message) { Out.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Out.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Out.WriteLine("Exception: " + e); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public static partial class Input
@@ -61,8 +55,6 @@ namespace UnityEngine
         internal static void EndFrame() { Down.Clear(); Up.Clear(); }
         public static bool GetKeyDown(KeyCode key) { return Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return Up.Contains(key); }
-        public static bool GetKey(KeyCode key) { return Held.Contains(key); }
-        public static bool GetMouseButton(int button) { return false; }
     }
 
     public enum KeyCode { None, Escape, Home, Menu, Space, Return, Backspace, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, UpArrow, DownArrow, LeftArrow, RightArrow }
@@ -80,7 +72,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string persistentDataPath { get; internal set; }
         public static string loadedLevelName { get; internal set; }
-        public static bool isPlaying { get { return true; } }
         internal static void Reset() { loadedLevelName = null; }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.LoadSceneAsync(name); }
         public static void Quit()
@@ -91,7 +82,6 @@ namespace UnityEngine
             Debug.Log("Application.Quit");
         }
         public static void CaptureScreenshot(string filename) { Debug.Log("CaptureScreenshot " + filename); }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static partial class PlayerPrefs
@@ -116,15 +106,9 @@ namespace UnityEngine
             foreach (KeyValuePair<string, string> p in Values) lines.Add(p.Key + "\t" + p.Value.Replace("\n", "\\n"));
             File.WriteAllLines(FilePath, lines);
         }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
-        public static void SetString(string key, string value) { Values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
     }
 
     public partial struct LayerMask
@@ -136,12 +120,6 @@ namespace UnityEngine
         public static void Add(int layer, string name) { Names[layer] = name; }
         public static int NameToLayer(string name) { return Array.IndexOf(Names, name); }
         public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? Names[layer] ?? "" : ""; }
-        public static int GetMask(params string[] names)
-        {
-            int mask = 0;
-            foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }

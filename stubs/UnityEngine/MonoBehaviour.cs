@@ -25,18 +25,11 @@ namespace UnityEngine
             c.Step(Engine.Phase.Now);
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName).Invoke(this, null)); }
-        public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName).Invoke(this, new[] { value })); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.Routines) if (c.Root == routine) c.Done = true; }
-        public void StopCoroutine(string methodName) { foreach (Coroutine c in Engine.Routines) if (c.Owner == this && c.Root.GetType().Name.Contains("<" + methodName + ">")) c.Done = true; }
-        public void StopAllCoroutines() { foreach (Coroutine c in Engine.Routines) if (c.Owner == this) c.Done = true; }
 
         public void Invoke(string methodName, float time) { Engine.Invokes.Add(new Engine.Invocation { Owner = this, Method = methodName, At = Time.time + time, Repeat = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invokes.Add(new Engine.Invocation { Owner = this, Method = methodName, At = Time.time + time, Repeat = repeatRate }); }
         public void CancelInvoke() { Engine.Invokes.RemoveAll(i => i.Owner == this); }
         public void CancelInvoke(string methodName) { Engine.Invokes.RemoveAll(i => i.Owner == this && i.Method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.Invokes.Exists(i => i.Owner == this && i.Method == methodName); }
 
         /// <summary>Sends a message by name; returns whether the script has it.</summary>
         internal bool Call(string method, object arg = null)
@@ -115,7 +108,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -12,7 +12,6 @@ namespace UnityEngine
         bool Enabled = true;
         public bool enabled { get { return Enabled; } set { Enabled = value; } }
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal bool Live { get { return Enabled && !Destroyed && gameObject.activeInHierarchy && !gameObject.IsAsset; } }
         internal virtual List<KeyValuePair<Vector3, float>> Spheres() { return new List<KeyValuePair<Vector3, float>>(); }
         internal virtual bool Ray(Vector3 origin, Vector3 dir, out float distance)
@@ -117,7 +116,6 @@ namespace UnityEngine
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
@@ -127,12 +125,8 @@ namespace UnityEngine
         [NonSerialized] Vector3 Velocity, AngularVelocity;
         public float mass { get; set; } = 1;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
         public bool freezeRotation { get; set; }
-        public Vector3 velocity { get { return Velocity; } set { Velocity = value; } }
-        public Vector3 angularVelocity { get { return AngularVelocity; } set { AngularVelocity = value; } }
 
         static Vector3 Change(Vector3 force, ForceMode mode, float mass)
         {
@@ -145,24 +139,23 @@ namespace UnityEngine
             }
         }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) Velocity += Change(force, mode, mass); }
+        public void AddForce(Vector3 force, ForceMode mode) { Velocity += Change(force, mode, mass); }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
         public void AddRelativeForce(Vector3 force) { AddForce(transform.rotation * force); }
         public void AddRelativeForce(float x, float y, float z) { AddRelativeForce(new Vector3(x, y, z)); }
-        public void AddTorque(Vector3 torque) { if (!isKinematic) AngularVelocity += Change(torque, ForceMode.Force, mass); }
+        public void AddTorque(Vector3 torque) { AngularVelocity += Change(torque, ForceMode.Force, mass); }
         public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
         public void AddRelativeTorque(float x, float y, float z) { AddTorque(transform.rotation * new Vector3(x, y, z)); }
 
         void IFrameUpdate.FrameUpdate()
         {
-            if (isKinematic) return;
             float dt = Time.deltaTime;
             transform.position += Velocity * dt;
             Velocity *= 1f / (1f + drag * dt);
             if (!freezeRotation && AngularVelocity.sqrMagnitude > 1e-8f)
             {
                 transform.rotation = Quaternion.AngleAxis(AngularVelocity.magnitude * Mathf.Rad2Deg * dt, AngularVelocity) * transform.rotation;
-                AngularVelocity *= 1f / (1f + angularDrag * dt);
+                AngularVelocity *= 1f / (1f + 0.05f * dt);
             }
         }
     }
@@ -192,17 +185,13 @@ namespace UnityEngine
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             RaycastHit[] hits = RaycastAll(origin, direction, maxDistance, layerMask);
             hit = hits.Length > 0 ? hits[0] : new RaycastHit();
             return hits.Length > 0;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(origin, direction, maxDistance, layerMask).Length > 0; }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask); }
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) { return Raycast(start, end - start, (end - start).magnitude, layerMask); }
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask = DefaultRaycastLayers) { return Raycast(start, end - start, out hit, (end - start).magnitude, layerMask); }
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) { return RaycastAll(start, end - start, (end - start).magnitude, layerMask).Length > 0; }
 
         static bool Overlap(Collider a, Collider b, Dictionary<Collider, List<KeyValuePair<Vector3, float>>> spheres)
         {
@@ -271,10 +260,4 @@ namespace UnityEngine
         }
     }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float d) { return origin + direction * d; }
-    }
 }

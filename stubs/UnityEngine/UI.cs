@@ -17,8 +17,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> Listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { Listeners.Remove(call); }
-        public void RemoveAllListeners() { Listeners.Clear(); }
         public void Invoke()
         {
             foreach (UnityAction a in Listeners.ToArray())
@@ -33,8 +31,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> Listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Listeners.Remove(call); }
-        public void RemoveAllListeners() { Listeners.Clear(); }
         public void Invoke(T0 arg)
         {
             foreach (UnityAction<T0> a in Listeners.ToArray())
@@ -77,10 +73,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.SceneManagement
 {
-    public static partial class SceneManager
-    {
-        public static AsyncOperation LoadSceneAsync(string name) { return Application.LoadLevelAsync(name); }
-    }
+    /// <summary>The game only names this namespace.</summary>
+    public static partial class SceneManager { }
 }
 
 namespace UnityEngine.UI
@@ -88,7 +82,6 @@ namespace UnityEngine.UI
     public partial class Graphic : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -99,19 +92,16 @@ namespace UnityEngine.UI
         public Type type { get; set; }
         float Fill = 1;
         public float fillAmount { get { return Fill; } set { Fill = Mathf.Clamp01(value); } }
-        public void SetNativeSize() { }
     }
 
     public partial class Text : Graphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public partial class RawImage : Graphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
     }
 
     public partial class Selectable : Behaviour

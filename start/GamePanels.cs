@@ -10,7 +10,7 @@ public static class GamePanels
     public static void Build(UIManager ui, Transform canvasTF)
     {
         Player playerPrefab = Object.FindObjectOfType<DataManager>().PlayerTF.GetComponent<Player>();
-        ui.GamePanelObj = BuildGamePanel(canvasTF).gameObject;
+        ui.GamePanelObj = BuildGamePanel(ui, canvasTF).gameObject;
         ui.JoystickObj = BuildJoystick(canvasTF);
         ui.BagPanelScript = BuildBagPanel(ui, canvasTF);
         ui.WeaponUpPanelScript = BuildWeaponUpPanel(canvasTF, playerPrefab);
@@ -80,7 +80,7 @@ public static class GamePanels
         return tween;
     }
 
-    static GamePanel BuildGamePanel(Transform canvasTF)
+    static GamePanel BuildGamePanel(UIManager ui, Transform canvasTF)
     {
         GamePanel game = Panel<GamePanel>("GamePanel", canvasTF);
         Transform gameTF = game.transform;
@@ -89,6 +89,8 @@ public static class GamePanels
         Ui.Text("LevelLabel", gameTF, "Lv");
         game.PlayerLevelNumImages = Ui.Digits("LevelNum", gameTF, 2, true);
         game.PlayerLevelNumSpriteType = NumSpriteTypeEnum.Yellow;
+        // GamePanel draws the level only once it differs from 0, so it starts drawn as 0.
+        ui.SetImageNumber(0, game.PlayerLevelNumImages, game.PlayerLevelNumSpriteType, true, false);
         game.HPImage = Fill("HPBar", gameTF, 1);
         game.ExpImage = Fill("EXPBar", gameTF, 0);
         game.CoinText = Ui.Text("CoinText", gameTF, "0");

@@ -18,6 +18,9 @@ public static class Gameplay
     static readonly ChapterTargetTypeEnum[] Targets = { ChapterTargetTypeEnum.Survival, ChapterTargetTypeEnum.KillNuber, ChapterTargetTypeEnum.Protect, ChapterTargetTypeEnum.KillBoss };
     // The number of each mission type, in MissionTypeEnum's order.
     static readonly int[] MissionNumbers = { 50, 180, 10, 3, 20 };
+    // The shares of growth over level 0 at each zombie level. The first chapter is at level 0 and the
+    // main chapters from day 1 on at 2 to 4, so levels 0 to 2 play alike.
+    static readonly int[] LevelShares = { 0, 0, 0, 1, 3 };
 
     public static void Register()
     {
@@ -265,11 +268,11 @@ public static class Gameplay
         return new[] { normal, spitter, blaster, caster, bomber, boss };
     }
 
-    // Five levels of a number that grows by the given share a level.
+    // Five levels of a number that grows by the given share for each of the level's shares.
     static int[] LevelNumbers(int number, float upWithLevel)
     {
         int[] numbers = new int[5];
-        for (int i = 0; i < numbers.Length; i++) numbers[i] = (int)(number * (1 + upWithLevel * i));
+        for (int i = 0; i < numbers.Length; i++) numbers[i] = (int)(number * (1 + upWithLevel * LevelShares[i]));
         return numbers;
     }
 
@@ -435,13 +438,13 @@ public static class Gameplay
     {
         AllChapterManager allChapterManager = new GameObject("AllChapterManager").AddComponent<AllChapterManager>();
         allChapterManager.MainChapterManagerScript = ChapterManagerObj("MainChapterManager", allChapterManager.transform, 21, false);
-        allChapterManager.BranchChapterManagerScript = ChapterManagerObj("BranchChapterManager", allChapterManager.transform, 15, true);
+        allChapterManager.BranchChapterManagerScript = ChapterManagerObj("BranchChapterManager", allChapterManager.transform, 5, true);
         allChapterManager.ZombieCoinChances = new CoinChanceClass[5];
         allChapterManager.ZombieSuperCoinChances = new CoinChanceClass[5];
         for (int i = 0; i < 5; i++)
         {
-            allChapterManager.ZombieCoinChances[i] = new CoinChanceClass { Chance = 0.5f, Num = 2 + i / 2 };
-            allChapterManager.ZombieSuperCoinChances[i] = new CoinChanceClass { Chance = 0.8f, Num = 5 + i };
+            allChapterManager.ZombieCoinChances[i] = new CoinChanceClass { Chance = 0.5f, Num = 2 + LevelShares[i] / 2 };
+            allChapterManager.ZombieSuperCoinChances[i] = new CoinChanceClass { Chance = 0.8f, Num = 5 + LevelShares[i] };
         }
         allChapterManager.BombPropObj = PropObjs[0];
         allChapterManager.BulletPropObj = PropObjs[1];
@@ -452,9 +455,11 @@ public static class Gameplay
         new GameObject("ObjectBuffer").AddComponent<ObjectBuffer>().BufferTypes = new[] { new BufferTypeClass { Buffers = Buffers.ToArray() } };
     }
 
-    // A chapter manager, off until its chapter starts, with its chapters. Main chapters go up a zombie
-    // level every four. The map offers the first (ZombiesLevel + 1) fifths of the branch chapters to
-    // its three branch slots, so a fifth holds three of them.
+    // A chapter manager, off until its chapter starts, with its chapters. The map offers the first
+    // (ZombiesLevel + 1) fifths of the branch chapters to its three branch slots, so a fifth holds one
+    // branch chapter, one a zombie level, and the main chapters from day 1 on are at level 2 or more so
+    // that the three slots get three chapters: the first chapter at level 0, then level 2 going up one
+    // every four chapters.
     static ChapterManager ChapterManagerObj(string name, Transform parent, int count, bool isBranch)
     {
         GameObject obj = Node(name, parent, 0, 0, 0, false);
@@ -470,7 +475,7 @@ public static class Gameplay
             chapter.IsNight = i / 2 % 2 == 1;
             chapter.PropMinTime = 6;
             chapter.PropMaxTime = 12;
-            chapter.ZombiesLevel = isBranch ? i / 3 : Mathf.Min(i / 4, 4);
+            chapter.ZombiesLevel = isBranch ? i : i == 0 ? 0 : Mathf.Min(2 + i / 4, 4);
             chapter.FirstWaitTime = 2;
             chapter.PropWeight = new Chapter.PropWeightClass { Bomb = 1, Gear = 1, Bullet = 1, Shield = 1, HP = 1, GunBox = 1 };
             chapter.GunWeights = new[] { 0, 2, 2, 2, 2, 2, 1, 1, 1 };

@@ -89,8 +89,9 @@ public class MapTests
             for (int i = 0; i < buttons.Length; i++)
             {
                 screen = host.Do("click " + buttons[i], "show");
-                Assert.Contains("Difficulty1 <Skull>", screen);
-                Assert.DoesNotContain("Difficulty2", screen);
+                // Chapters 4 to 7 are at zombie level 3: four skulls.
+                Assert.Contains("Difficulty3 <Skull>", screen);
+                Assert.DoesNotContain("Difficulty4", screen);
                 Assert.Contains(targets[i], screen);
                 Assert.Contains("SceneImage " + scenes[i], screen);
                 host.Do("click CapterPanel/ReturnBtn");

@@ -76,6 +76,19 @@ public class GameHost : IDisposable
 
     public string Show() { return Engine.Show(); }
 
+    /// <summary>Runs frames until the condition holds; false if it never did within the time.</summary>
+    public static bool Until(Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds / Engine.FrameTime && !done(); i++) Engine.Frame(Engine.FrameTime);
+        return done();
+    }
+
+    /// <summary>A zombie's HP, which the screen shows only as the bar of the zombie hit last.</summary>
+    public static int HP(Zombie zombie)
+    {
+        return (int)typeof(Zombie).GetField("CurHP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(zombie);
+    }
+
     public void Dispose()
     {
         Debug.Out = Console.Out;

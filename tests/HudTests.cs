@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The level's HUD actions, the pause menu, death and revival, and the first chapter's tutorial.
@@ -15,30 +15,17 @@ public class HudTests
     {
         GameHost host = new GameHost(save.Concat(new[] { "SaveIsTeachSelectCapter=1", "SaveIsTeachBag=1", "SaveIsTeachBag1=1" }).ToArray());
         host.Do("wait 5", "click " + chapterButton, "click StartGameBtn");
-        Until(host, () => UIManager.Self.JoystickObj.activeInHierarchy, 10);
+        Until(() => UIManager.Self.JoystickObj.activeInHierarchy, 10);
         host.Do("wait 0.1");
         return host;
-    }
-
-    /// <summary>Runs frames until the condition holds; false if it never did within the time.</summary>
-    static bool Until(GameHost host, Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds / Engine.FrameTime && !done(); i++) Engine.Frame(Engine.FrameTime);
-        return done();
     }
 
     /// <summary>Runs frames for the time; true if the condition held at any of them.</summary>
     static bool Ever(GameHost host, Func<bool> seen, float seconds)
     {
         bool ever = false;
-        Until(host, () => { ever |= seen(); return false; }, seconds);
+        Until(() => { ever |= seen(); return false; }, seconds);
         return ever;
-    }
-
-    // The zombie's HP, shown only by a bar over whichever zombie was hit last.
-    static int HP(Zombie zombie)
-    {
-        return (int)typeof(Zombie).GetField("CurHP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(zombie);
     }
 
     static IEnumerable<Zombie> Zombies(Transform[] zombieTFs)
@@ -66,7 +53,7 @@ public class HudTests
             Assert.False(Player.Self.IsBeat);
             Func<Zombie> inFront = () => Zombies(DataManager.DangerRangeWithinZombieTFs).FirstOrDefault(z =>
                 Vector3.Angle(z.transform.position - Player.ThisTF.position, Player.ThisTF.forward) < 45 && !Player.Self.CheckAttackMask(z.transform));
-            Assert.True(Until(host, () => GamePanel.Self.BeatMaskImage.fillAmount == 0 && inFront() != null, 30));
+            Assert.True(Until(() => GamePanel.Self.BeatMaskImage.fillAmount == 0 && inFront() != null, 30));
             Zombie zombie = inFront();
             int hp = HP(zombie);
             float distance = Vector3.Distance(zombie.transform.position, Player.ThisTF.position);
@@ -82,7 +69,7 @@ public class HudTests
         using (GameHost host = Level("BigBtn4", "SaveMainCapterI=4", "SaveEquipGunI=8", "SaveIsBuyGunI8=1", "SaveGunLevelI8=3"))
         {
             // The first full bar brings the button with its tutorial.
-            Assert.True(Until(host, () => GamePanel.Self.ViolentBtn.gameObject.activeInHierarchy, 60));
+            Assert.True(Until(() => GamePanel.Self.ViolentBtn.gameObject.activeInHierarchy, 60));
             Assert.True(Player.Self.ComboKill >= 8);
             string screen = host.Show();
             Assert.Contains("RageBar <RageBar>\n", screen);
@@ -106,7 +93,7 @@ public class HudTests
         using (GameHost host = Level("BigBtn2", "SaveMainCapterI=2", "SaveShieldNum=1"))
         {
             Assert.Contains("ShieldText \"1\"", host.Show());
-            Assert.True(Until(host, () => Protege.Self.CurHP < Protege.Self.MaxHP, 30));
+            Assert.True(Until(() => Protege.Self.CurHP < Protege.Self.MaxHP, 30));
             int hp = Player.Self.CurHP, survivorHP = Protege.Self.CurHP;
             host.Do("click ShieldBtn");
             Assert.True(Protege.Self.IsBuffShield);
@@ -138,13 +125,13 @@ public class HudTests
             Assert.Contains("CoinText \"250\"", screen);
             Assert.Matches("PropHint <Prop(Bomb|Bullet|Gear|GunBox|HP|Shield)>", screen);
             Assert.Contains("RandomPropCoinText \"200\"", screen);
-            Assert.True(Until(host, Ready, 5));
+            Assert.True(Until(Ready, 5));
             Assert.DoesNotContain("PropHint", host.Show());
             host.Do("click RandomPropBtn");
             Assert.Contains("CoinText \"50\"", host.Show());
 
             // Short of coins, a coin pack is asked for; unpaid, nothing is given and play goes on.
-            Assert.True(Until(host, Ready, 5));
+            Assert.True(Until(Ready, 5));
             Assert.Contains("PaymentSDK: charge 10 answered 2,10,failed", host.Do("click RandomPropBtn", "wait 0.5"));
             screen = host.Show();
             Assert.Contains("CoinText \"50\"", screen);
@@ -176,7 +163,7 @@ public class HudTests
             HashSet<string> seen = new HashSet<string>();
             for (int i = 0; i < 30 && seen.Count < 6; i++)
             {
-                Assert.True(Until(host, () => watch() || Ready(), 5));
+                Assert.True(Until(() => watch() || Ready(), 5));
                 int hp = player.CurHP;
                 host.Do("click RandomPropBtn");
                 string prop = GamePanel.Self.PropHintImage.sprite.name, screen = host.Show();
@@ -214,7 +201,7 @@ public class HudTests
             HashSet<int> barrelHPs = new HashSet<int>();
             int hurt = 0;
             // The zombies near each barrel are taken before every frame; when it goes off, they die.
-            Until(host, () =>
+            Until(() =>
             {
                 for (int i = 0; i < barrels.Length; i++)
                 {
@@ -259,7 +246,7 @@ public class HudTests
     {
         using (GameHost host = Level("BigBtn1", "SaveMainCapterI=1"))
         {
-            Assert.True(Until(host, () => DataManager.CurKillNumber > 0, 20));
+            Assert.True(Until(() => DataManager.CurKillNumber > 0, 20));
             host.Do("click GameMenuBtn");
             Assert.Contains("TitleText \"Paused\"", host.Show());
             float time = Time.time;
@@ -280,7 +267,7 @@ public class HudTests
 
             // Restart plays the chapter again from its start.
             host.Do("click GameMenuBtn", "click MenuRestartBtn");
-            Assert.True(Until(host, () => UIManager.Self.JoystickObj.activeInHierarchy, 10));
+            Assert.True(Until(() => UIManager.Self.JoystickObj.activeInHierarchy, 10));
             Assert.Equal(0, DataManager.CurKillNumber);
 
             host.Do("click GameMenuBtn", "click MenuGiveUpBtn", "wait 4");
@@ -311,7 +298,7 @@ public class HudTests
     static GameHost Dead()
     {
         GameHost host = Level("BigBtn17", "SaveMainCapterI=17");
-        Assert.True(Until(host, () => Player.Self.PlayerStateType == Player.PlayerStateTypeEnum.Dead, 60));
+        Assert.True(Until(() => Player.Self.PlayerStateType == Player.PlayerStateTypeEnum.Dead, 60));
         return host;
     }
 
@@ -322,7 +309,7 @@ public class HudTests
         {
             // The death animation plays first.
             Assert.DoesNotContain("You died", host.Show());
-            Assert.True(Until(host, () => UIManager.Self.DeadPanelObj.activeSelf, 3));
+            Assert.True(Until(() => UIManager.Self.DeadPanelObj.activeSelf, 3));
             Assert.True(Player.Self.CurAnimatorStateInfo.IsName("Dead"));
             host.Do("wait 0.5");
             Assert.Contains("TitleText \"You died\"", host.Show());
@@ -368,7 +355,7 @@ public class HudTests
         using (GameHost host = new GameHost())
         {
             host.Do("wait 16", "click BigBtn0", "click StartGameBtn");
-            Assert.True(Until(host, () => UIManager.Self.GamePanelObj.activeSelf && UIManager.Self.TeachPanelScropt.gameObject.activeSelf, 10));
+            Assert.True(Until(() => UIManager.Self.GamePanelObj.activeSelf && UIManager.Self.TeachPanelScropt.gameObject.activeSelf, 10));
             string screen = host.Show();
             Assert.Contains("ExplainText \"Drag here to move. You shoot on your own.\"", screen);
             Assert.DoesNotMatch("BeatBtn|ShieldBtn|RandomPropBtn|GameBagBtn|AddCoinBtn", screen);
@@ -381,7 +368,7 @@ public class HudTests
             string[] explains = { "Tap to knock the zombies back.", "Tap for a shield.", "Tap for a random prop." };
             for (int i = 0; i < buttons.Length; i++)
             {
-                Assert.True(Until(host, () => UIManager.Self.TeachPanelScropt.gameObject.activeSelf, 6));
+                Assert.True(Until(() => UIManager.Self.TeachPanelScropt.gameObject.activeSelf, 6));
                 screen = host.Show();
                 Assert.Contains("TeachBg <TeachBg>\n    " + buttons[i] + " [button]", screen);
                 Assert.Contains("ExplainText \"" + explains[i] + "\"", screen);
@@ -392,7 +379,7 @@ public class HudTests
             Assert.Matches("(?s)GameMenuBtn.*BeatBtn.*ShieldBtn.*RandomPropBtn", host.Show());
 
             // Every blow takes one point here.
-            Assert.True(Until(host, () => Player.Self.HurtNum > 0, 30));
+            Assert.True(Until(() => Player.Self.HurtNum > 0, 30));
             Assert.Equal(Player.Self.MaxHP - Player.Self.HurtNum, (int)Player.Self.CurHP);
         }
     }

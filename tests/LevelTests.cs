@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 using PlayerState = Player.PlayerStateTypeEnum;
 
 /// <summary>
@@ -20,12 +20,6 @@ public class LevelTests
         Assert.True(Until(() => UIManager.Self.JoystickObj.activeInHierarchy, 10));
         host.Do("wait 0.1");
         return host;
-    }
-
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds / Engine.FrameTime && !done(); i++) Engine.Frame(Engine.FrameTime);
-        return done();
     }
 
     // Until, giving the value as it was on the frame before.
@@ -361,7 +355,6 @@ public class LevelTests
         Assert.Contains("GunImage <Gun" + Player.Self.CurGunI + ">", Screen(host));
     }
 
-    static int HP(Zombie zombie) { return (int)typeof(Zombie).GetField("CurHP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(zombie); }
 
     /// <summary>Runs frames until a shot hurts a zombie with more HP than a critical takes: the HP it lost.</summary>
     static int UntilHit(PlayerFire gun)

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static partial class Engine
     {
-        public enum Phase { Now, AfterUpdate, EndOfFrame }
+        internal enum Phase { AfterUpdate, EndOfFrame }
         internal class Invocation { public MonoBehaviour Owner; public string Method; public float At, Repeat; public int Frame = Time.frameCount; }
 
         static List<GameObject> Objects = new List<GameObject>();
@@ -162,7 +162,7 @@ namespace UnityEngine
         }
 
         /// <summary>The root objects of the running scene, in creation order.</summary>
-        public static IEnumerable<GameObject> Roots()
+        static IEnumerable<GameObject> Roots()
         {
             foreach (GameObject go in SceneObjects()) if (go.transform.parent == null) yield return go;
         }
@@ -266,7 +266,7 @@ namespace UnityEngine
         static void StepRoutines(Phase phase)
         {
             foreach (Coroutine r in Routines.ToArray())
-                if (r.Ready(phase) && !r.Owner.Destroyed && r.Owner.gameObject.activeInHierarchy) r.Step(phase);
+                if (r.Ready(phase) && !r.Owner.Destroyed && r.Owner.gameObject.activeInHierarchy) r.Step();
         }
 
         static void StepSceneLoad()

@@ -60,7 +60,7 @@ namespace UnityEngine
             return i < words.Length && float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0;
         }
 
-        public static void Wait(float seconds)
+        static void Wait(float seconds)
         {
             for (int i = (int)Math.Round(seconds / FrameTime); i > 0 && !QuitRequested; i--) Frame(FrameTime);
         }
@@ -100,7 +100,7 @@ namespace UnityEngine
             return byLabel;
         }
 
-        public static void Click(string name)
+        static void Click(string name)
         {
             Button b = FindButton(name);
             if (b != null) b.onClick.Invoke();
@@ -109,7 +109,7 @@ namespace UnityEngine
             Frame(FrameTime);
         }
 
-        public static void Drag(string name, float dx, float dy, float seconds)
+        static void Drag(string name, float dx, float dy, float seconds)
         {
             EventTrigger trigger = null;
             foreach (GameObject go in ActiveObjects())

@@ -22,7 +22,7 @@ namespace UnityEngine
             }
             Coroutine c = new Coroutine(this, routine);
             Engine.Routines.Add(c);
-            c.Step(Engine.Phase.Now);
+            c.Step();
             return c;
         }
 
@@ -73,7 +73,7 @@ namespace UnityEngine
             return true;
         }
 
-        internal void Step(Engine.Phase phase)
+        internal void Step()
         {
             while (!Done)
             {

@@ -32,8 +32,8 @@ namespace UnityEngine
         /// <summary>Makes the draws repeatable; a test may set it.</summary>
         public static void InitState(int seed) { Generator = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : Generator.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)Generator.NextDouble() * (max - min); }
-        public static float value { get { return (float)Generator.NextDouble(); } }
+        // The float draw includes max, as Unity's does.
+        public static float Range(float min, float max) { return min + Generator.Next(0, 16777217) / 16777216f * (max - min); }
     }
 
     public static partial class Debug

@@ -2,8 +2,6 @@
 // panel, the HUD, the pause menu, the death and win screens and the joystick.
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 public static class GamePanels
 {
@@ -46,20 +44,6 @@ public static class GamePanels
             Ui.Image(i.ToString(), starsRTF, "StarY");
         }
         return starsRTF;
-    }
-
-    static void AddDrag(GameObject obj, UnityAction<BaseEventData> beginDrag, UnityAction<BaseEventData> drag, UnityAction<BaseEventData> endDrag)
-    {
-        EventTrigger trigger = obj.AddComponent<EventTrigger>();
-        EventTriggerType[] types = { EventTriggerType.BeginDrag, EventTriggerType.Drag, EventTriggerType.EndDrag };
-        UnityAction<BaseEventData>[] calls = { beginDrag, drag, endDrag };
-        for (int i = 0; i < types.Length; i++)
-        {
-            EventTrigger.Entry entry = new EventTrigger.Entry();
-            entry.eventID = types[i];
-            entry.callback.AddListener(calls[i]);
-            trigger.triggers.Add(entry);
-        }
     }
 
     static TweenScale AddTweenScale(GameObject obj, float from)
@@ -188,7 +172,7 @@ public static class GamePanels
         Image joystickImage = Ui.Image("Joystick", canvasTF, "JoystickBg");
         joystickImage.transform.localPosition = new Vector3(-450, -200, 0);
         Joystick joystick = joystickImage.gameObject.AddComponent<Joystick>();
-        AddDrag(joystick.gameObject, joystick.SetBeginDrag, joystick.SetDrag, joystick.SetEndDrag);
+        Ui.Drag(joystick.gameObject, joystick.SetBeginDrag, joystick.SetDrag, joystick.SetEndDrag);
         return Hidden(joystick);
     }
 
@@ -242,7 +226,7 @@ public static class GamePanels
         dragList.AllItemNumber = bag.GunItems.Length;
         dragList.ShowItemNumber = 4;
         dragList.ItemWidth = 160;
-        AddDrag(dragList.gameObject, dragList.SetBeginDrag, dragList.SetDrag, dragList.SetEndDrag);
+        Ui.Drag(dragList.gameObject, dragList.SetBeginDrag, dragList.SetDrag, dragList.SetEndDrag);
 
         bag.BeatArmListParentTF = Ui.Node("BeatArmList", bag.TitleItems[1].ListObj.transform);
         for (int i = 0; i < 4; i++)

@@ -2,8 +2,6 @@
 // preface and clouds, the briefing, the about and gift panels, and the tutorial overlay.
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 public static class MapPanels
 {
@@ -67,17 +65,7 @@ public static class MapPanels
 
         panel.MapRTF = Ui.Image("Map", panelTF, "Map").rectTransform;
         panel.MapRTF.sizeDelta = new Vector2(2000, 1200);
-        EventTrigger mapTrigger = panel.MapRTF.gameObject.AddComponent<EventTrigger>();
-        void AddDrag(EventTriggerType type, UnityAction<BaseEventData> call)
-        {
-            EventTrigger.Entry entry = new EventTrigger.Entry();
-            entry.eventID = type;
-            entry.callback.AddListener(call);
-            mapTrigger.triggers.Add(entry);
-        }
-        AddDrag(EventTriggerType.BeginDrag, panel.SetBeginDrag);
-        AddDrag(EventTriggerType.Drag, panel.SetDrag);
-        AddDrag(EventTriggerType.EndDrag, panel.SetEndDrag);
+        Ui.Drag(panel.MapRTF.gameObject, panel.SetBeginDrag, panel.SetDrag, panel.SetEndDrag);
 
         // The main chapters zigzag left to right across the map, the branch points between them.
         panel.MainCapterParentRTF = Ui.Node("MainCapters", panel.MapRTF);

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -41,6 +43,21 @@ public static class Ui
         button.targetGraphic = image;
         if (label != null) Text("Text", image.transform, label);
         return button;
+    }
+
+    /// <summary>An EventTrigger whose BeginDrag, Drag and EndDrag call the script's handlers.</summary>
+    public static void Drag(GameObject obj, UnityAction<BaseEventData> beginDrag, UnityAction<BaseEventData> drag, UnityAction<BaseEventData> endDrag)
+    {
+        EventTrigger trigger = obj.AddComponent<EventTrigger>();
+        EventTriggerType[] types = { EventTriggerType.BeginDrag, EventTriggerType.Drag, EventTriggerType.EndDrag };
+        UnityAction<BaseEventData>[] calls = { beginDrag, drag, endDrag };
+        for (int i = 0; i < types.Length; i++)
+        {
+            EventTrigger.Entry entry = new EventTrigger.Entry();
+            entry.eventID = types[i];
+            entry.callback.AddListener(calls[i]);
+            trigger.triggers.Add(entry);
+        }
     }
 
     /// <summary>A blank placeholder sprite; the same name gives the same sprite.</summary>

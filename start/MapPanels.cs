@@ -81,9 +81,10 @@ public static class MapPanels
         panel.BranchCapterParentRTF = Ui.Node("BranchCapters", panel.MapRTF);
         panel.BranchCapterNormalSprite = Ui.Sprite("BranchNormal");
         panel.BranchCapterBossSprite = Ui.Sprite("BranchBoss");
-        for (int i = 0; i < 8; i++)
+        // SetBranchCapter draws from 5 + SaveMainCapterI / 2 points, 15 once the last chapter is won.
+        for (int i = 0; i < 5 + 20 / 2; i++)
         {
-            Ui.Button("Branch" + i, panel.BranchCapterParentRTF).transform.localPosition = new Vector3(-350 + i * 100, i % 2 == 0 ? 200 : -200);
+            Ui.Button("Branch" + i, panel.BranchCapterParentRTF).transform.localPosition = new Vector3(-350 + i * 50, i % 2 == 0 ? 200 : -200);
         }
 
         RectTransform cloudsRTF = Ui.Node("Clouds", panelTF);

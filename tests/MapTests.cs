@@ -105,7 +105,7 @@ public class MapTests
     }
 
     [Fact]
-    public void BranchChaptersAppearPastTheFirstChapterAndOpenTheirBriefing()
+    public void BranchChaptersAppearPastTheFirstChapterUpToTheLastDayAndOpenTheirBriefing()
     {
         using (GameHost host = new GameHost("SaveMainCapterI=1", ChapterTaught, BagTaught))
         {
@@ -135,6 +135,17 @@ public class MapTests
                 Assert.Equal(i, DataManager.CurSaveBranchCapterI);
                 host.Do("click CapterPanel/ReturnBtn");
             }
+        }
+
+        // The last day draws from fifteen points; slots saved at the far ones keep their buttons.
+        using (GameHost host = new GameHost("SaveMainCapterI=20", ChapterTaught, BagTaught, "SaveBranchCapterIPointI0=9", "SaveBranchCapterILevelI0=0",
+            "SaveBranchCapterIPointI1=10", "SaveBranchCapterILevelI1=1", "SaveBranchCapterIPointI2=14", "SaveBranchCapterILevelI2=2"))
+        {
+            string screen = host.Do("wait 16", "show");
+            foreach (int point in new[] { 9, 10, 14 }) Assert.Contains("Branch" + point + " [button]", screen);
+            host.Do("click Branch14");
+            Assert.True(UIManager.Self.CapterPanelObj.activeSelf);
+            Assert.Same(AllChapterManager.Self.BranchChapterManagerScript.ChapterScripts[2], DataManager.CurChapterScript);
         }
     }
 

@@ -229,19 +229,25 @@ public class MapTests
     }
 
     [Fact]
-    public void GiftPanelRedeemsThroughTheSdkAndReturnCloses()
+    public void GiftPanelRedeemsThroughTheSdkOnlyWhenPaidAndReturnCloses()
     {
         using (GameHost host = new GameHost(ChapterTaught, "SaveCoin=100"))
         {
             host.Do("wait 16", "click GiftBtn");
-            Assert.Contains("RedeemCodeBtn [button]", host.Show());
-            // The SDK stand-in has no gift: nothing is charged or given, and the panel stays.
-            string log = host.Do("click RedeemCodeBtn", "click RedeemGiftBtn", "wait 1");
-            Assert.DoesNotContain("charge", log);
+            Assert.Contains("PaymentSDK: startGetFreeKey", host.Do("click RedeemCodeBtn", "wait 1"));
+            // Unpaid, the exchange gives nothing and the panel stays.
+            Assert.Contains("PaymentSDK: exchange 14 answered 2,14,failed", host.Do("click RedeemGiftBtn", "wait 1"));
             Assert.Equal(100, (int)DataManager.Self.SaveCoin);
             Assert.Equal(3, (int)DataManager.Self.SaveShieldNum);
             Assert.Contains("RedeemGiftBtn [button]", host.Show());
             Assert.DoesNotContain("GiftPanel", host.Do("click GiftPanel/ReturnBtn", "show"));
+
+            Sdk.PaymentJoy.AnswerPaid(true);
+            host.Do("click GiftBtn", "click RedeemGiftBtn", "wait 1");
+            Assert.DoesNotContain("GiftPanel", host.Show());
+            host.Restart();
+            Assert.Equal(3100, (int)DataManager.Self.SaveCoin);
+            Assert.Equal(5, (int)DataManager.Self.SaveShieldNum);
         }
     }
 

@@ -4,7 +4,7 @@ using Xunit;
 public class SdkDemoTests
 {
     [Fact]
-    public void ChargeIsAnsweredUnpaidAndEscapeEndsTheDemo()
+    public void ChargeAndGiftAreAnsweredUnpaidAndEscapeEndsTheDemo()
     {
         using (GameHost host = new GameHost(sdkDemo: true))
         {
@@ -13,6 +13,8 @@ public class SdkDemoTests
             string log = host.Do("click do ChargeIndex 1", "wait 1");
             Assert.Contains("charge 1 answered 2,1,failed", log);
             Assert.Contains("GUI result :   resultCode:2  charge_index:1  result:failed", host.Show());
+            Assert.Contains("exchange 3 answered 2,3,failed", host.Do("click gift ExchangeGift", "wait 1"));
+            Assert.Contains("GUI result :   resultCode:2  charge_index:3  result:failed", host.Show());
             Assert.Contains("Ad: banner 7", host.Do("click Show Banner Ad"));
             Assert.Contains("Ad: link to moregame", host.Do("click Link to 'moregame'"));
             host.Do("key Escape");

@@ -1,7 +1,8 @@
 // Stand-in for the Java side of the payment SDK (com.joymeng.PaymentSdkV2.PaymentJoy) and of
-// com.unity3d.player.UnityPlayer, reached through AndroidJavaClass by class name. Every charge is
-// answered unpaid ("2,index,failed"), on a later frame, through UnitySendMessage to the handler object's
-// handleResult; only a test's own call of AnswerPaid makes it answer paid. It has no gift and no
+// com.unity3d.player.UnityPlayer, reached through AndroidJavaClass by class name. Every charge and
+// gift exchange is answered unpaid ("2,index,failed"), on a later frame, through UnitySendMessage to the
+// handler object's handleResult; only a test's own call of AnswerPaid makes it answer paid. The SDK's
+// own code-entry dialog (startGetFreeKey) is not rebuilt: it is logged and gets no answer. It has no
 // more games; exitGame quits.
 using UnityEngine;
 
@@ -24,14 +25,16 @@ namespace Sdk
             {
                 case "onCreate": case "pause": return null;
                 case "setHandleName": HandleName = (string)args[0]; return null;
-                case "doCharge":
-                    string answer = (Paid ? "1," + args[0] + ",success" : "2," + args[0] + ",failed");
-                    Debug.Log("PaymentSDK: charge " + args[0] + " answered " + answer);
+                case "doCharge": case "startExchangeGift":
+                    // An exchange comes with the activity before its index.
+                    object index = args[args.Length - 1];
+                    string answer = (Paid ? "1," + index + ",success" : "2," + index + ",failed");
+                    Debug.Log("PaymentSDK: " + (method == "doCharge" ? "charge " : "exchange ") + index + " answered " + answer);
                     Engine.NextFrame(() => UnityPlayer.UnitySendMessage(HandleName, "handleResult", answer));
                     return null;
                 case "getResult": return Paid ? 1 : 2;
                 case "haveMoreGame": return MoreGame;
-                case "haveGift": return false;
+                case "haveGift": return true;
                 case "isMusicon": return true;
                 case "getaboutstr": return "Zombie shooter\nVersion 1.0\nThe payment SDK stand-in answers every charge unpaid.";
                 case "exitGame": Application.Quit(); return null;

@@ -5,6 +5,7 @@
 //   drag NAME DX DY S    drags on NAME's EventTrigger by DX, DY pixels and holds for S seconds
 //   key CODE             the key is down for one frame
 //   show                 prints the active UI objects with their texts, sprites and fills
+//   where NAME           prints where the active objects named NAME (or at a path ending in NAME) are
 //   quit                 quits the game
 using System;
 using System.Globalization;
@@ -48,6 +49,7 @@ namespace UnityEngine
                     Input.Release(key); Frame(FrameTime);
                     break;
                 case "show": Debug.Out.Write(Show()); break;
+                case "where": Where(rest); break;
                 case "quit": Application.Quit(); break;
                 default: Debug.Log("unknown command: " + words[0]); break;
             }
@@ -115,9 +117,7 @@ namespace UnityEngine
             foreach (GameObject go in ActiveObjects())
                 if (Matches(go, name) && (trigger = go.GetComponent<EventTrigger>()) != null) break;
             if (trigger == null) { Debug.Log("no drag target " + name); return; }
-            // A screen canvas: the root's centre is the screen's centre.
-            Transform root = trigger.transform.root;
-            Vector3 start = root.InverseTransformPoint(trigger.transform.position) + new Vector3(Screen.width / 2, Screen.height / 2, 0);
+            Vector3 start = ScreenPoint(trigger.transform);
             Input.mousePosition = new Vector3(start.x, start.y, 0);
             trigger.Send(EventTriggerType.BeginDrag, new PointerEventData { position = Input.mousePosition });
             Frame(FrameTime);
@@ -127,6 +127,29 @@ namespace UnityEngine
             Wait(seconds);
             trigger.Send(EventTriggerType.EndDrag, new PointerEventData { position = Input.mousePosition });
             Frame(FrameTime);
+        }
+
+        /// <summary>A UI object's point on a screen canvas: the root's centre is the screen's centre.</summary>
+        static Vector3 ScreenPoint(Transform t)
+        {
+            return t.root.InverseTransformPoint(t.position) + new Vector3(Screen.width / 2, Screen.height / 2, 0);
+        }
+
+        /// <summary>Prints each matching active object's path with a UI object's screen point and size, or any other's world position, and its renderer's material.</summary>
+        static void Where(string name)
+        {
+            bool found = false;
+            foreach (GameObject go in ActiveObjects())
+            {
+                if (!Matches(go, name)) continue;
+                found = true;
+                RectTransform rt = go.transform as RectTransform;
+                string line = PathOf(go.transform) + (rt != null ? " screen " + (Vector2)ScreenPoint(rt) + " size " + rt.sizeDelta : " at " + go.transform.position);
+                Renderer r = go.GetComponent<Renderer>();
+                if (r != null && r.sharedMaterial != null) line += " material " + r.sharedMaterial.name;
+                Debug.Log(line);
+            }
+            if (!found) Debug.Log("no object " + name);
         }
 
         /// <summary>The screen as text: each active UI object with a text, image or button, indented by depth.</summary>

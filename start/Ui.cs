@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -84,16 +83,5 @@ public static class Ui
         for (int i = 0; i < count; i++)
             images[i] = Image("Num" + i, cell ? Image("Cell" + i, theParent, "NumCell").transform : theParent, "Num");
         return images;
-    }
-
-    /// <summary>Sets a private serialized field, as the scene would.</summary>
-    public static T Field<T>(object target, string field, T value)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return value; }
-        }
-        throw new System.MissingFieldException(target.GetType().Name, field);
     }
 }

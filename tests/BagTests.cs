@@ -73,28 +73,6 @@ public class BagTests
     }
 
     [Fact]
-    public void BagOpensFromTheHudAndFromTheDeathScreen()
-    {
-        using (GameHost host = Map())
-        {
-            host.Do("click BigBtn2", "click StartGameBtn", "wait 5", "click GameBagBtn");
-            Assert.Contains("GunTabOn", host.Show());
-            Assert.Equal(0, Time.timeScale);
-            host.Do("click BagReturnBtn");
-            Assert.Equal(1, Time.timeScale);
-
-            Player.Self.ReceiveAttack(100000);
-            host.Do("wait 3", "click DeadBagBtn");
-            Assert.Contains("GunTabOn", host.Show());
-            host.Do("click BagReturnBtn", "wait 0.5");
-            // The death screen keeps the game paused.
-            Assert.Contains("DeadGiveUpBtn", host.Show());
-            Assert.DoesNotContain("GunTabOn", host.Show());
-            Assert.Equal(0, Time.timeScale);
-        }
-    }
-
-    [Fact]
     public void TabsSwitchBetweenGunsMeleeAndShop()
     {
         using (GameHost host = Map())
@@ -220,12 +198,16 @@ public class BagTests
     }
 
     [Fact]
-    public void EquippingMovesTheMarkAndInALevelChangesTheGunAtOnce()
+    public void BagOverThePausedLevelEquipsMovingTheMarkAndChangesTheGunAtOnce()
     {
         using (GameHost host = Map("SaveIsBuyGunI3=1", "SaveIsGainBeatArmI1=1"))
         {
-            host.Do("click BigBtn2", "click StartGameBtn", "wait 5", "click GameBagBtn", "click GunList/3/EquipOff");
+            host.Do("click BigBtn2", "click StartGameBtn", "wait 5", "click GameBagBtn");
+            Assert.Contains("GunTabOn", host.Show());
+            Assert.Equal(0, Time.timeScale);
+            host.Do("click GunList/3/EquipOff");
             Assert.Equal(3, Player.Self.CurGunI);
+            Assert.True(Player.Self.PlayerFireScripts[3].gameObject.activeSelf && !Player.Self.PlayerFireScripts[0].gameObject.activeSelf);
             Assert.Contains("EquipOn", Gun(host, 3));
             Assert.Contains("EquipOff [button]", Gun(host, 0));
             host.Do("click BeatArmTab", "click BeatArmList/1/EquipOff");
@@ -233,6 +215,7 @@ public class BagTests
             Assert.Contains("EquipOff [button]", BeatArm(host, 0));
             host.Do("click BagReturnBtn", "wait 0.5");
             Assert.Contains("GunImage <Gun3>", host.Show());
+            Assert.Equal(1, Time.timeScale);
         }
     }
 

@@ -278,22 +278,6 @@ public class HudTests
         }
     }
 
-    [Fact]
-    public void BagOverThePausedLevelChangesThePlayersGun()
-    {
-        using (GameHost host = Level("BigBtn1", "SaveMainCapterI=1", "SaveIsBuyGunI1=1"))
-        {
-            host.Do("click GameBagBtn");
-            Assert.Contains("GunTabOn", host.Show());
-            Assert.Equal(0, Time.timeScale);
-            host.Do("click GunList/1/EquipOff");
-            Assert.True(Player.Self.PlayerFireScripts[1].gameObject.activeSelf && !Player.Self.PlayerFireScripts[0].gameObject.activeSelf);
-            host.Do("click BagReturnBtn", "wait 0.5");
-            Assert.Contains("GunImage <Gun1>", host.Show());
-            Assert.Equal(1, Time.timeScale);
-        }
-    }
-
     /// <summary>Plays chapter 17, whose zombies are too strong for the first gun, until the player dies.</summary>
     static GameHost Dead()
     {
@@ -321,8 +305,11 @@ public class HudTests
 
             host.Do("click DeadBagBtn");
             Assert.Contains("GunTabOn", host.Show());
-            host.Do("click BagReturnBtn");
+            host.Do("click BagReturnBtn", "wait 0.5");
+            // The death screen keeps the game paused.
             Assert.Contains("You died", host.Show());
+            Assert.DoesNotContain("GunTabOn", host.Show());
+            Assert.Equal(0, Time.timeScale);
 
             host.Do("click DeadGiveUpBtn", "wait 4");
             string screen = host.Show();

@@ -11,7 +11,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.Value; }
         public static ObscuredInt operator ++(ObscuredInt v) { return new ObscuredInt(v.Value + 1); }
-        public static ObscuredInt operator --(ObscuredInt v) { return new ObscuredInt(v.Value - 1); }
         public override string ToString() { return Value.ToString(); }
     }
 

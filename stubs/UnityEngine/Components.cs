@@ -153,11 +153,7 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
-    public partial class Sprite : Object
-    {
-        public Texture2D texture { get; set; }
-        public Rect rect { get; set; }
-    }
+    public partial class Sprite : Object { }
 
     public partial class Material : Object
     {
@@ -171,7 +167,6 @@ namespace UnityEngine
 
     public partial class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         [NonSerialized] Material Instance;
         public Material sharedMaterial { get; set; }
         /// <summary>Reading material gives this renderer its own copy, as in Unity.</summary>
@@ -206,7 +201,6 @@ namespace UnityEngine
     {
         public bool loop { get; set; } = true;
         public float duration { get; set; } = 1;
-        public bool playOnAwake { get; set; } = true;
         /// <summary>With collision on, a playing system reaches the colliders within this distance.</summary>
         public bool collisionEnabled { get; set; }
         public float collisionRadius { get; set; } = 1;
@@ -214,12 +208,8 @@ namespace UnityEngine
         [NonSerialized] bool Playing;
         [NonSerialized] float PlayTime;
         [NonSerialized] int LastFrame = -2;
-        public float time { get { return PlayTime; } }
-        public bool isPlaying { get { return Playing; } }
         public void Play() { Play(true); }
         public void Play(bool withChildren) { Playing = true; PlayTime = 0; }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { Playing = false; }
         public void Simulate(float t) { Simulate(t, true, true); }
         public void Simulate(float t, bool withChildren, bool restart)
         {
@@ -229,8 +219,8 @@ namespace UnityEngine
 
         void IFrameUpdate.FrameUpdate()
         {
-            // Each time its object becomes active, a play-on-awake system starts again.
-            if (LastFrame < Time.frameCount - 1 && playOnAwake) { Playing = true; PlayTime = 0; }
+            // Each time its object becomes active, the system starts again (play on awake).
+            if (LastFrame < Time.frameCount - 1) { Playing = true; PlayTime = 0; }
             LastFrame = Time.frameCount;
             if (!Playing) return;
             PlayTime += Time.deltaTime;

@@ -48,16 +48,16 @@ namespace UnityEngine
     public static partial class Input
     {
         public static Vector3 mousePosition { get; set; }
-        static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>(), Held = new HashSet<KeyCode>(), Up = new HashSet<KeyCode>();
-        internal static void Reset() { Down.Clear(); Held.Clear(); Up.Clear(); mousePosition = Vector3.zero; }
-        public static void Press(KeyCode key) { Down.Add(key); Held.Add(key); }
-        public static void Release(KeyCode key) { Held.Remove(key); Up.Add(key); }
+        static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>(), Up = new HashSet<KeyCode>();
+        internal static void Reset() { Down.Clear(); Up.Clear(); mousePosition = Vector3.zero; }
+        public static void Press(KeyCode key) { Down.Add(key); }
+        public static void Release(KeyCode key) { Up.Add(key); }
         internal static void EndFrame() { Down.Clear(); Up.Clear(); }
         public static bool GetKeyDown(KeyCode key) { return Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return Up.Contains(key); }
     }
 
-    public enum KeyCode { None, Escape, Home, Menu, Space, Return, Backspace, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { Escape, Home }
 
     public static partial class Screen
     {
@@ -107,20 +107,16 @@ namespace UnityEngine
             File.WriteAllLines(FilePath, lines);
         }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
-        public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue; }
     }
 
     public partial struct LayerMask
     {
         static readonly string[] Names = new string[32];
-        public int value;
         internal static void Reset() { Array.Clear(Names, 0, 32); Names[0] = "Default"; Names[5] = "UI"; }
         /// <summary>The project's layer settings; start/ registers them.</summary>
         public static void Add(int layer, string name) { Names[layer] = name; }
         public static int NameToLayer(string name) { return Array.IndexOf(Names, name); }
         public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? Names[layer] ?? "" : ""; }
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 }

@@ -71,7 +71,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)Components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return ActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -116,11 +115,6 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (Component c in Components) if (type.IsInstanceOfType(c) && !c.Destroyed) return c;
-            return null;
-        }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in Components) if (c.GetType().Name == type && !c.Destroyed) return c;
             return null;
         }
         public T[] GetComponents<T>()
@@ -174,7 +168,6 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public T GetComponent<T>() { return Owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return Owner.GetComponent(type); }
-        public Component GetComponent(string type) { return Owner.GetComponent(type); }
         public T[] GetComponents<T>() { return Owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return transform.FindInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -183,16 +176,6 @@ namespace UnityEngine
             transform.CollectInChildren(list, includeInactive);
             return list.ToArray();
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-        public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Owner.SendMessage(method, value, options); }
     }
 
     public partial class Behaviour : Component

@@ -87,9 +87,7 @@ namespace UnityEngine.UI
 
     public partial class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
-        public Type type { get; set; }
         float Fill = 1;
         public float fillAmount { get { return Fill; } set { Fill = Mathf.Clamp01(value); } }
     }
@@ -108,7 +106,6 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
-        public Image image { get { return GetComponent<Image>(); } }
     }
 
     public partial class Button : Selectable

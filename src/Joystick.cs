@@ -15,7 +15,16 @@ public class Joystick : MonoBehaviour {
             return;
         Player.Self.IsMove = MoveDirection != Vector3.zero && Player.Self.PlayerStateType != Player.PlayerStateTypeEnum.Dead;
         if (Player.Self.IsMove) {
-            Player.ThisTF.position += MoveDirection * Player.Self.CurMoveSpeed * DataManager.DeltaTime;
+            float step = Player.Self.CurMoveSpeed * DataManager.DeltaTime;
+            Vector3 rayPos = Player.ThisTF.position;
+            rayPos.y = DataManager.CheckAttackMaskY;
+            RaycastHit hit;
+            // The engine's collision stops the player at buildings and walls: the step ends the
+            // player's radius (0.5) short of them.
+            if (Physics.Raycast(rayPos, MoveDirection, out hit, step + 0.5f, 1 << LayerMask.NameToLayer("Scene"))) {
+                step = Mathf.Max(0, hit.distance - 0.5f);
+            }
+            Player.ThisTF.position += MoveDirection * step;
             // While attacking, the player keeps turning to its target instead.
             if (!Player.Self.IsAttack) {
                 Player.ThisTF.rotation = Quaternion.Slerp(Player.ThisTF.rotation, Quaternion.LookRotation(MoveDirection), DataManager.DeltaTime * 10);

@@ -540,6 +540,18 @@ public static class Gameplay
             box.center = new Vector3(0, buildings[i + 3] / 2, 0);
             buildingObj.AddComponent<MeshRenderer>().sharedMaterial = BuildingMaterial;
         }
+        // Walls round the play area, 27 from the start point each way: every point inside is within
+        // 20 of a wave point, and the outer ring's zombies (24 out, plus up to 2.5) come up inside.
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject wallObj = Node("Wall" + i, null, 0, 0, 0);
+            wallObj.transform.rotation = Quaternion.Euler(0, 90 * i, 0);
+            wallObj.transform.position = wallObj.transform.forward * 27.5f;
+            wallObj.layer = LayerMask.NameToLayer("Scene");
+            BoxCollider box = wallObj.AddComponent<BoxCollider>();
+            box.size = new Vector3(56, 3, 1);
+            box.center = new Vector3(0, 1.5f, 0);
+        }
         float[] barrels = { 5 * side, 1, -4 * side, -1, -2 * side, 6 };
         for (int i = 0; i < barrels.Length; i += 2)
         {

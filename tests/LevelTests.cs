@@ -87,6 +87,24 @@ public class LevelTests
     }
 
     [Fact]
+    public void WalkingStopsAtABuildingsFaceAndAtTheLevelsEdge()
+    {
+        using GameHost host = Level(4);
+        // Building0 stands just south of the start point.
+        BoxCollider building = GameObject.Find("Building0").GetComponent<BoxCollider>();
+        float face = building.transform.position.z + building.size.z / 2;
+        host.Do("drag Joystick 0 -100 3");
+        Assert.InRange(Player.ThisTF.position.z, face, face + 0.6f);
+
+        // Walking on, the player stops at the level's edge, where zombies still come and the
+        // countdown goes on.
+        string log = host.Do("drag Joystick 0 100 12", "wait 10");
+        Assert.InRange(Player.ThisTF.position.z, 25, 27);
+        Assert.DoesNotContain("Exception", log);
+        Assert.Contains(Count("025"), Screen(host));
+    }
+
+    [Fact]
     public void WavesSpawnNearThePlayerChaseItAndHitIt()
     {
         using GameHost host = Level(4);

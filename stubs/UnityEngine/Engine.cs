@@ -239,7 +239,7 @@ namespace UnityEngine
             {
                 // An invoke made during this frame runs from the next one on.
                 if (Time.time < i.At || i.Frame >= Time.frameCount || !Invokes.Contains(i)) continue;
-                if (i.Repeat < 0) Invokes.Remove(i); else i.At += Math.Max(i.Repeat, 0.0001f);
+                i.At += Math.Max(i.Repeat, 0.0001f);
                 if (!i.Owner.Destroyed) i.Owner.Call(i.Method);
             }
             foreach (Component c in SceneComponents()) if (c is IFrameUpdate u && !c.Destroyed && c.gameObject.activeInHierarchy) u.FrameUpdate();

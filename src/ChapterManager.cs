@@ -429,11 +429,11 @@ public class ChapterManager : MonoBehaviour {
     }
     /// <summary>
     /// Below 15 zombies on camera new spawns use points within 20 of the player; with none that
-    /// close, Random.Range(0,0) gives index 0 into an empty list and throws.
+    /// close, any wave point is used.
     /// </summary>
     public Transform FindWavePoint()
     {
-        if (DataManager.CameraZombie < 15)
+        if (DataManager.CameraZombie < 15 && this.NearWavePointTFs.Count > 0)
         {
             return this.NearWavePointTFs[Random.Range(0, this.NearWavePointTFs.Count)];
         }

@@ -35,7 +35,8 @@ public class DeadPanel : MonoBehaviour
     }
     /// <summary>
     /// The level is deactivated and the pools are reset before the load panel and scene load start.
-    /// This panel stays active until the load finishes, because the coroutine runs on this object.
+    /// This panel stays active until the load finishes, because the coroutine runs on this object;
+    /// the chapter map opens after the load.
     /// </summary>
     void SetGiveUp()
     {
@@ -44,13 +45,13 @@ public class DeadPanel : MonoBehaviour
         UIManager.Self.LoadPanelScript.gameObject.SetActive(true);
         StartCoroutine(LoadSelectCapterScene());
         UIManager.Self.GamePanelObj.SetActive(false);
-        UIManager.Self.SelectCapterPanelScript.gameObject.SetActive(true);
     }
     IEnumerator LoadSelectCapterScene()
     {
         Coroutine LoadCoroutine=StartCoroutine(UIManager.Self.LoadPanelScript.LoadScene("SelectCapter"));
         yield return LoadCoroutine;
         gameObject.SetActive(false);
+        UIManager.Self.SelectCapterPanelScript.gameObject.SetActive(true);
     }
     void SetRevive()
     {

@@ -35,10 +35,10 @@ public class HintPosition : MonoBehaviour
         //当敌人在摄像机的背面时
         if (tmpVector3.z < 0)
         {
-            // Points behind the camera project mirrored, so flipping x and y makes the arrow point
-            // to the correct side.
-            tmpVector3.x = -tmpVector3.x;
-            tmpVector3.y = -tmpVector3.y;
+            // Points behind the camera project mirrored through the screen centre, so flipping x
+            // and y about the centre makes the arrow point to the correct side.
+            tmpVector3.x = Screen.width - tmpVector3.x;
+            tmpVector3.y = Screen.height - tmpVector3.y;
         }
         //当目标不在屏幕内
         if (tmpVector3.x < 0 || tmpVector3.x > Screen.width || tmpVector3.y < 0 || tmpVector3.y > Screen.height)

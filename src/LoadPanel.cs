@@ -64,7 +64,7 @@ public class LoadPanel : MonoBehaviour
         yield return new WaitForEndOfFrame();
         AsyncOperation SceneAsyncOperation = new AsyncOperation();
         SceneAsyncOperation = Application.LoadLevelAsync(SceneName);
-        while (SceneAsyncOperation.isDone)
+        while (!SceneAsyncOperation.isDone)
         {
             ToProgress = SceneAsyncOperation.progress;
             while (DisplayProgress < ToProgress)
@@ -75,6 +75,8 @@ public class LoadPanel : MonoBehaviour
                 SetProgress(DisplayProgress);
                 yield return new WaitForEndOfFrame();
             }
+            // The bar has caught up with the load: wait a frame for it to move on.
+            yield return new WaitForEndOfFrame();
         }
 
         // The bar is finished to 100% before the panel hides itself.

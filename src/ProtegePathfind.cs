@@ -17,12 +17,12 @@ public class ProtegePathfind : MonoBehaviour
     }
 
     /// <summary>
-    /// Movement only runs while the player is out of range; on arrival the body keeps its last
-    /// rotation.
+    /// Movement only runs while the player is out of range and the companion lives; on arrival
+    /// the body keeps its last rotation.
     /// </summary>
     void Update()
     {
-        if (!ProtegeScript.IsArrive)
+        if (!ProtegeScript.IsArrive && ProtegeScript.ProtegeStateType != Protege.ProtegeStateEnum.Dead)
         {
             ChangeDirection();
 

@@ -342,12 +342,12 @@ public class TeachPanel : MonoBehaviour {
         switch (teachStages[CurStageI].HandEffectType) {
             case HandEffectEnum.Click:
                 HandTF.localPosition = new Vector3(20, -53, 0);
+                HandParentTF.localScale = Vector3.one;
                 HandTweenScale.enabled = true;
                 HandTweenPosition.enabled = false;
                 break;
             case HandEffectEnum.Drag:
-                // The drag hand is scaled down here; nothing in Click resets the scale, so it
-                // stays at 0.65 for later Click stages.
+                // The drag hand is scaled down here; Click sets it back to full size.
                 HandParentTF.localScale = new Vector3(0.65f, 0.65f, 1);
                 HandTweenScale.enabled = false;
                 HandTweenPosition.enabled = true;                

@@ -48,10 +48,8 @@ public class WeaponUpPanel : MonoBehaviour {
             if (TmpPlayerFire.MaxBulletNumber + MaxLevel * TmpPlayerFire.MaxBulletNumberUpWithLevel > MaxGunAttributes[1]) {
                 MaxGunAttributes[1] = TmpPlayerFire.MaxBulletNumber + MaxLevel * TmpPlayerFire.MaxBulletNumberUpWithLevel;
             }
-            // Critical growth is scaled by 4 levels, not MaxLevel, so a fully upgraded gun's
-            // critical bar can exceed 1 and be clamped by fillAmount.
-            if (TmpPlayerFire.CriticalMultiple + 4 * TmpPlayerFire.CriticalMultipleUpWithLevel > MaxGunAttributes[2]) {
-                MaxGunAttributes[2] = TmpPlayerFire.CriticalMultiple + 4 * TmpPlayerFire.CriticalMultipleUpWithLevel;
+            if (TmpPlayerFire.CriticalMultiple + MaxLevel * TmpPlayerFire.CriticalMultipleUpWithLevel > MaxGunAttributes[2]) {
+                MaxGunAttributes[2] = TmpPlayerFire.CriticalMultiple + MaxLevel * TmpPlayerFire.CriticalMultipleUpWithLevel;
             }
         }
 

@@ -120,6 +120,7 @@ public class Zombie : MonoBehaviour {
 
 		IsAttact = false;
 		TargetTF = null;
+		IsHurt = false;
 	}
 
 	private void Start() {
@@ -448,8 +449,9 @@ public class Zombie : MonoBehaviour {
 			}
 		}
 
-		// Being hit by anything makes an idle zombie start chasing the player.
-		if (TargetTF == null) {
+		// Being hit by anything makes an idle zombie start chasing the player; a dead one, maybe
+		// back in the pool already, is left without a target.
+		if (TargetTF == null && CurHP > 0) {
 			TargetTF = Player.ThisTF;
 		}
 	}
@@ -559,10 +561,11 @@ public class Zombie : MonoBehaviour {
 
 	public void SetViolent() {
 		// Violent mode applies at most once per life and never to a "SuperZombie". It halves
-		// current HP (rounding down) and doubles attack.
+		// current HP (rounding down, but leaving at least 1 so the zombie stays killable) and
+		// doubles attack.
 		if (!IsViolent && this.gameObject.tag != "SuperZombie") {
 			CurAttack *= 2;
-			CurHP = (int)(CurHP * 0.5f);
+			CurHP = Mathf.Max((int)(CurHP * 0.5f), 1);
 			CurMoveSpeed *= 1.2f;
 			CurAttackCD *= 0.7f;
 

@@ -24,16 +24,16 @@ public class ZombieAttackRange : MonoBehaviour {
 	}
 
 	private void Start() {
+		// The radius starts at the first attack's range; with several attacks Update changes it
+		// with the attack. Attacks must contain at least one entry.
+		ThisSphereCollider.radius = ZombieScript.Attacks[0].Range;
+
 		if (ZombieScript.Attacks.Length > 1) {
 			IsMultipleAttack = true;
 
 			for (int i = 0; i < ZombieScript.Attacks.Length; i++) {
 				AllWeight += ZombieScript.Attacks[i].Weight;
 			}
-		} else {
-			// With a single attack, the radius is set once here. Attacks must contain at least one
-			// entry.
-			ThisSphereCollider.radius = ZombieScript.Attacks[0].Range;
 		}
 	}
 
@@ -108,6 +108,9 @@ public class ZombieAttackRange : MonoBehaviour {
 			}
 		} else if (LayerMask.LayerToName(other.gameObject.layer) == "Protege") {
 			ZombieScript.IsAttact = false;
+			// Off and on again, so a player still inside enters again and is attacked instead.
+			ThisSphereCollider.enabled = false;
+			ThisSphereCollider.enabled = true;
 		}
 	}
 }

@@ -126,6 +126,38 @@ public class LevelTests
         Assert.Contains(Zombies(), z => z.ZombieStateType == ZombieStateEnum.Attack && Vector3.Distance(z.transform.position, Player.ThisTF.position) < 2.5f);
         Assert.Contains("HurtBg <HurtBg>", Screen(host));
         Assert.Contains("HPBar <HPBar> fill 0.9", Screen(host));
+
+        // With no wave point within 20 of the player, waves still come, at any wave point.
+        Player.ThisTF.position = new Vector3(0, 0, 60);
+        int number = DataManager.AllZombieNumber;
+        Assert.True(Until(() => DataManager.AllZombieNumber > number, 20));
+    }
+
+    [Fact]
+    public void KilledZombiesGoBackToThePoolClearedAndATideLeavesThemKillable()
+    {
+        using GameHost host = Level(4);
+        Assert.True(Until(() => Zombies().Length == 3, 2.5f));
+        // Killed at one blow with nothing to chase, they go back to the pool with no target and no
+        // flinch for their next life.
+        Zombie[] zombies = Zombies();
+        foreach (Zombie zombie in zombies)
+        {
+            zombie.TargetTF = null;
+            zombie.ReceiveAttack(1000);
+        }
+        host.Do("wait 1.5");
+        Assert.All(zombies, z => Assert.True(!z.gameObject.activeSelf && z.TargetTF == null && !z.IsHurt));
+
+        // A tide halves HP but leaves at least 1: the next hit kills.
+        Assert.True(Until(() => Zombies().Any(z => z.tag == "Zombie"), 20));
+        Zombie last = Zombies().First(z => z.tag == "Zombie");
+        last.ReceiveAttack(HP(last) - 1);
+        last.SetViolent();
+        Assert.Equal(1, HP(last));
+        int kills = DataManager.CurKillNumber;
+        last.ReceiveAttack(1);
+        Assert.Equal(kills + 1, DataManager.CurKillNumber);
     }
 
     [Fact]
@@ -248,14 +280,42 @@ public class LevelTests
     public void SurvivorsDeathOpensTheDeathScreen()
     {
         // Chapter 18's zombies are strong; the player's strong gun keeps it alive the longer.
-        using GameHost host = Level(18, "SaveIsBuyGunI8=1", "SaveEquipGunI=8");
-        Assert.True(Until(() => UIManager.Self.DeadPanelObj.activeSelf, 40));
-        Assert.Equal(Protege.ProtegeStateEnum.Dead, Protege.Self.ProtegeStateType);
-        Assert.True(Player.Self.CurHP > 0);
-        string screen = host.Show();
-        Assert.Contains("Hp <Hp> fill 0.00", screen);
-        Assert.Contains("TitleText \"You died\"\n    ReviveBtn [button]", screen);
-        Assert.Equal(0, Time.timeScale);
+        using (GameHost host = Level(18, "SaveIsBuyGunI8=1", "SaveEquipGunI=8"))
+        {
+            Assert.True(Until(() => UIManager.Self.DeadPanelObj.activeSelf, 40));
+            Assert.Equal(Protege.ProtegeStateEnum.Dead, Protege.Self.ProtegeStateType);
+            Assert.True(Player.Self.CurHP > 0);
+            string screen = host.Show();
+            Assert.Contains("Hp <Hp> fill 0.00", screen);
+            Assert.Contains("TitleText \"You died\"\n    ReviveBtn [button]", screen);
+            Assert.Equal(0, Time.timeScale);
+        }
+        // Killed while following the player from afar, the survivor stays where it fell.
+        using (GameHost host = Level(2))
+        {
+            host.Do("drag Joystick 0 100 3.5");
+            Assert.False(Protege.Self.IsArrive);
+            Protege.Self.ReceiveAttack(Protege.Self.CurHP);
+            Vector3 fell = Protege.ThisTF.position;
+            host.Do("wait 0.5");
+            Assert.Equal(fell, Protege.ThisTF.position);
+        }
+    }
+
+    [Fact]
+    public void AZombieOnTheSurvivorTurnsOnThePlayerStillInReachWhenTheSurvivorLeaves()
+    {
+        using GameHost host = Level(2);
+        Zombie zombie = null;
+        Assert.True(Until(() => (zombie = Zombies().FirstOrDefault(z => z.IsAttact && z.TargetTF == Protege.ThisTF)) != null, 30));
+        // The player steps in beside it: the survivor stays its target.
+        Player.ThisTF.position = zombie.transform.position + zombie.transform.forward * 0.5f;
+        host.Do("wait 0.1");
+        Assert.True(zombie.TargetTF == Protege.ThisTF);
+        // The survivor is out of reach at once; the player in reach is attacked.
+        Protege.ThisTF.position = zombie.transform.position + new Vector3(zombie.transform.position.x > 0 ? -15 : 15, 0, 0);
+        host.Do("wait 0.2");
+        Assert.True(zombie.IsAttact && zombie.TargetTF == Player.ThisTF);
     }
 
     [Fact]
@@ -283,6 +343,13 @@ public class LevelTests
         // Off the screen an arrow points to it.
         host.Do("drag Joystick 0 100 2");
         Assert.Contains("Arrow <BossArrow>", host.Show());
+        // For a point behind the camera, right behind the player, the arrow is at the bottom edge
+        // below it, pointing down.
+        HintPosition arrow = GamePanel.Self.BossHintPositionScript;
+        arrow.SetHintPosition(Player.ThisTF.position - new Vector3(0, 0, 30));
+        Assert.Equal(0, arrow.transform.localPosition.x, 1);
+        Assert.Equal(-130, arrow.transform.localPosition.y, 1);
+        Assert.Equal(180, arrow.HintRotation.eulerAngles.z, 1);
 
         // Shot, its bar shrinks; its death wins.
         Assert.True(Until(() => GamePanel.Self.BossHpRedRTF.sizeDelta.x < 300, 20));

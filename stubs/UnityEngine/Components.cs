@@ -127,8 +127,9 @@ namespace UnityEngine
             Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             float w = Screen.width * rect.width, h = Screen.height * rect.height;
             float x0 = Screen.width * rect.x, y0 = Screen.height * rect.y;
-            float halfH = orthographic ? orthographicSize : Math.Abs(l.z) * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
-            if (halfH < 1e-6f) halfH = 1e-6f;
+            // A point behind a perspective camera comes out mirrored through the centre, as in Unity.
+            float halfH = orthographic ? orthographicSize : l.z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            if (Math.Abs(halfH) < 1e-6f) halfH = 1e-6f;
             float nx = l.x / (halfH * aspect), ny = l.y / halfH;
             return new Vector3(x0 + (nx + 1) / 2 * w, y0 + (ny + 1) / 2 * h, l.z);
         }

@@ -10,7 +10,9 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         bool Enabled = true;
-        public bool enabled { get { return Enabled; } set { Enabled = value; } }
+        // Turned off, the collider leaves its pairs, so turned on again (even within the frame) it
+        // enters anew, as in Unity.
+        public bool enabled { get { return Enabled; } set { if (!value) Physics.Leave(this); Enabled = value; } }
         public bool isTrigger { get; set; }
         internal bool Live { get { return Enabled && !Destroyed && gameObject.activeInHierarchy && !gameObject.IsAsset; } }
         internal virtual List<KeyValuePair<Vector3, float>> Spheres() { return new List<KeyValuePair<Vector3, float>>(); }
@@ -222,6 +224,7 @@ namespace UnityEngine
             Dictionary<Collider, List<KeyValuePair<Vector3, float>>> spheres = new Dictionary<Collider, List<KeyValuePair<Vector3, float>>>();
             foreach (Collider c in live) spheres[c] = c.Spheres();
             HashSet<long> now = new HashSet<long>();
+            List<long> enters = new List<long>();
             foreach (Collider t in triggers)
                 foreach (Collider o in live)
                 {
@@ -230,17 +233,24 @@ namespace UnityEngine
                     if (now.Contains(key) || !Overlap(t, o, spheres)) continue;
                     now.Add(key);
                     Pairs[key] = new KeyValuePair<Collider, Collider>(t, o);
-                    if (!Touching.Contains(key)) Send("OnTriggerEnter", t, o);
+                    if (!Touching.Contains(key)) enters.Add(key);
                 }
-            foreach (long key in new List<long>(Touching))
+            List<long> exits = new List<long>(Touching);
+            exits.RemoveAll(now.Contains);
+            // The pairs stand before the messages go, so a collider a message turns off leaves them.
+            Touching.Clear();
+            Touching.UnionWith(now);
+            foreach (long key in enters) Send("OnTriggerEnter", Pairs[key].Key, Pairs[key].Value);
+            foreach (long key in exits)
             {
-                if (now.Contains(key)) continue;
                 KeyValuePair<Collider, Collider> p = Pairs[key];
                 // Disabling or deactivating sends no exit, as in Unity.
                 if (p.Key.Live && p.Value.Live) Send("OnTriggerExit", p.Key, p.Value);
             }
-            Touching.Clear();
-            Touching.UnionWith(now);
+        }
+        internal static void Leave(Collider c)
+        {
+            Touching.RemoveWhere(key => Pairs[key].Key == c || Pairs[key].Value == c);
         }
         static long Key(Collider a, Collider b)
         {

@@ -78,6 +78,8 @@ public class ProtegePathfind : MonoBehaviour
     /// </summary>
     void ResetDirection()
     {
+        // A dead companion no longer turns to the player.
+        if (ProtegeScript.ProtegeStateType == Protege.ProtegeStateEnum.Dead) return;
         RotateTemp = Quaternion.LookRotation(Player.ThisTF.position - ThisTF.position);
         ThisTF.rotation = Quaternion.Slerp(ThisTF.rotation, Quaternion.Euler(0, RotateTemp.eulerAngles.y, 0), DataManager.DeltaTime * 2f);
     }

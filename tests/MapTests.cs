@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The chapter map's jobs (issues 2 and 3): boot, briefing, branch chapters, map drag, menu, about,
+/// The chapter map's jobs: boot, briefing, branch chapters, map drag, menu, about,
 /// gift, exit and saved progress, preface and the select-chapter tutorial.
 /// </summary>
 public class MapTests

@@ -93,7 +93,7 @@ public class Breakable : MonoBehaviour
 	public void CameraWithinAdd ()
 	{
 		int i;
-		bool b = false;
+		bool IsFind = false;
 		// Takes the first empty slot. When every slot is full, an error is logged and
 		// CameraWithinIndex keeps its old value.
 		for (i = 0; i < DataManager.CameraWithinBreakableTFs.Length; i ++)
@@ -101,11 +101,11 @@ public class Breakable : MonoBehaviour
 			if (DataManager.CameraWithinBreakableTFs [i] == null)
 			{
 				DataManager.CameraWithinBreakableTFs [i] = ThisTF;
-				b = true;
+				IsFind = true;
 				break;
 			}
 		}
-		if (b)
+		if (IsFind)
 		{
 			CameraWithinIndex = i;
 		} else

@@ -22,8 +22,8 @@ public class CameraFollow : MonoBehaviour {
 
     private Transform HitTF;
 
-    private Transform LastHitTF1;
-    private Transform LastHitTF2;
+    private Transform LastPlayerHitTF;
+    private Transform LastProtegeHitTF;
 
     void Awake()
     {
@@ -103,28 +103,28 @@ public class CameraFollow : MonoBehaviour {
             {
                 // Same building as last frame: nothing to change, so return early without touching
                 // materials.
-                if (this.HitTF == this.LastHitTF1)
+                if (this.HitTF == this.LastPlayerHitTF)
                 {
                     return;
                 }
                 this.ChangeMaterial(this.HitTF, this.Material2);
-                if (this.LastHitTF1 != null && this.LastHitTF1 != this.LastHitTF2)
+                if (this.LastPlayerHitTF != null && this.LastPlayerHitTF != this.LastProtegeHitTF)
                 {
-                    this.ChangeMaterial(this.LastHitTF1, this.Material1);
+                    this.ChangeMaterial(this.LastPlayerHitTF, this.Material1);
                 }
-                this.LastHitTF1 = this.HitTF;
+                this.LastPlayerHitTF = this.HitTF;
                 return;
             }
         }
-        if (this.LastHitTF1 != null && this.LastHitTF1 != this.LastHitTF2)
+        if (this.LastPlayerHitTF != null && this.LastPlayerHitTF != this.LastProtegeHitTF)
         {
-            this.ChangeMaterial(this.LastHitTF1, this.Material1);
+            this.ChangeMaterial(this.LastPlayerHitTF, this.Material1);
         }
-        this.LastHitTF1 = null;
+        this.LastPlayerHitTF = null;
     }
 
     /// <summary>
-    /// Only runs in levels with a protege; otherwise LastHitTF2 stays null and never blocks the
+    /// Only runs in levels with a protege; otherwise LastProtegeHitTF stays null and never blocks the
     /// player's restore.
     /// </summary>
     public void ProtegeTransparentBuilding()
@@ -137,24 +137,24 @@ public class CameraFollow : MonoBehaviour {
                 this.HitTF = tempRaycastHits[i].transform;
                 if (this.HitTF.tag == "Building")
                 {
-                    if (this.HitTF == this.LastHitTF2)
+                    if (this.HitTF == this.LastProtegeHitTF)
                     {
                         return;
                     }
                     this.ChangeMaterial(this.HitTF, this.Material2);
-                    if (this.LastHitTF2 != null && this.LastHitTF2 != this.LastHitTF1)
+                    if (this.LastProtegeHitTF != null && this.LastProtegeHitTF != this.LastPlayerHitTF)
                     {
-                        this.ChangeMaterial(this.LastHitTF2, this.Material1);
+                        this.ChangeMaterial(this.LastProtegeHitTF, this.Material1);
                     }
-                    this.LastHitTF2 = this.HitTF;
+                    this.LastProtegeHitTF = this.HitTF;
                     return;
                 }
             }
-            if (this.LastHitTF2 != null && this.LastHitTF2 != this.LastHitTF1)
+            if (this.LastProtegeHitTF != null && this.LastProtegeHitTF != this.LastPlayerHitTF)
             {
-                this.ChangeMaterial(this.LastHitTF2, this.Material1);
+                this.ChangeMaterial(this.LastProtegeHitTF, this.Material1);
             }
-            this.LastHitTF2 = null;
+            this.LastProtegeHitTF = null;
         }
     }
 

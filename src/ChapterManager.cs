@@ -12,7 +12,7 @@ public class ChapterManager : MonoBehaviour {
     public Chapter[] ChapterScripts;
     private Transform WavePointsTF;//出生点父
     private Transform WinPointsTF;//胜利点父
-    private Transform PropPointTF;//掉落数父
+    private Transform PropPointsTF;//掉落数父
 
     private int Level;
     private float WaitTime;
@@ -65,11 +65,11 @@ public class ChapterManager : MonoBehaviour {
             this.WavePointTFs.Add(this.WavePointsTF.GetChild(i));
         }
 
-        this.PropPointTF = GameObject.Find("PropPoints").transform;
+        this.PropPointsTF = GameObject.Find("PropPoints").transform;
         this.PropPointTFs.Clear();
-        for (int i = 0; i < this.PropPointTF.childCount; i++)
+        for (int i = 0; i < this.PropPointsTF.childCount; i++)
         {
-            this.PropPointTFs.Add(this.PropPointTF.GetChild(i));
+            this.PropPointTFs.Add(this.PropPointsTF.GetChild(i));
         }
 
         this.IsFirstWaitOver = false;

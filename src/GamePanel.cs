@@ -290,13 +290,13 @@ public class GamePanel : MonoBehaviour {
 		case ChapterTargetTypeEnum.Survival:
 			// Remaining seconds clamp at zero, e.g. target 90 with 95.4 s elapsed shows 0, not a
 			// negative count.
-			int NeedTime = DataManager.CurChapterScript.Nmber - (int)DataManager.CurChapterManagerScript.CurTime;
-			if (NeedTime < 0) {
-				NeedTime = 0;
+			int RemainNum = DataManager.CurChapterScript.Nmber - (int)DataManager.CurChapterManagerScript.CurTime;
+			if (RemainNum < 0) {
+				RemainNum = 0;
 			}
 			// Digits are only rebuilt when the value changes, avoiding sprite work every frame.
-			if (ChapterTargetNum != NeedTime) {
-				ChapterTargetNum = NeedTime;
+			if (ChapterTargetNum != RemainNum) {
+				ChapterTargetNum = RemainNum;
 				UIManager.Self.SetImageNumber (ChapterTargetNum, CurWinConditionNumImages, NumSpriteTypeEnum.White, false, true);
 			}
 			break;
@@ -307,27 +307,27 @@ public class GamePanel : MonoBehaviour {
 			}
 			break;
 		case ChapterTargetTypeEnum.Protect:
-			NeedTime = (int)(DataManager.CurChapterScript.WinPointTime - DataManager.CurChapterManagerScript.CurTime);
-			if (NeedTime < 0) {
-				NeedTime = 0;
+			RemainNum = (int)(DataManager.CurChapterScript.WinPointTime - DataManager.CurChapterManagerScript.CurTime);
+			if (RemainNum < 0) {
+				RemainNum = 0;
 			}
-			if (ChapterTargetNum != NeedTime) {
-				ChapterTargetNum = NeedTime;
+			if (ChapterTargetNum != RemainNum) {
+				ChapterTargetNum = RemainNum;
 				UIManager.Self.SetImageNumber (ChapterTargetNum, CurWinConditionNumImages, NumSpriteTypeEnum.White, false, true);
 			}
 			break;
 		case ChapterTargetTypeEnum.KillBoss:
 			// Waves left until the boss; at zero the hint is hidden, and negative values leave the
 			// display as it was.
-			NeedTime = DataManager.CurChapterScript.LoopPoint - DataManager.CurChapterManagerScript.ZombieWaveI;
-			if (NeedTime > 0) {
-				if (ChapterTargetNum != NeedTime) {
-					ChapterTargetNum = NeedTime;
+			RemainNum = DataManager.CurChapterScript.LoopPoint - DataManager.CurChapterManagerScript.ZombieWaveI;
+			if (RemainNum > 0) {
+				if (ChapterTargetNum != RemainNum) {
+					ChapterTargetNum = RemainNum;
 					UIManager.Self.SetImageNumber (ChapterTargetNum, CurWinConditionNumImages, NumSpriteTypeEnum.White, false, true);
 				}
-			} else if (NeedTime == 0) {
-				if (ChapterTargetNum != NeedTime) {
-					ChapterTargetNum = NeedTime;
+			} else if (RemainNum == 0) {
+				if (ChapterTargetNum != RemainNum) {
+					ChapterTargetNum = RemainNum;
 					UIManager.Self.SetImageNumber (ChapterTargetNum, CurWinConditionNumImages, NumSpriteTypeEnum.White, false, true);
 					WinHintObj.SetActive(false);
 				}

@@ -49,37 +49,37 @@ public class HintPosition : MonoBehaviour
             tmpVector3 = ThisRTF.parent.InverseTransformPoint(tmpVector3);
 
             //箭头坐标初始化 //Arrow coordinate initialization
-            Vector3 tmpV32 = tmpVector3;
+            Vector3 tmpArrowV3 = tmpVector3;
 
             // Clamps to a 400 by 260 box in parent-local units so the arrow stays inside the
             // visible frame.
-            if (tmpV32.x > 200f)
+            if (tmpArrowV3.x > 200f)
             {
-                tmpV32.x = 200f;
+                tmpArrowV3.x = 200f;
             }
-            else if (tmpV32.x < -200f)
+            else if (tmpArrowV3.x < -200f)
             {
-                tmpV32.x = -200f;
+                tmpArrowV3.x = -200f;
             }
-            if (tmpV32.y > 130f)
+            if (tmpArrowV3.y > 130f)
             {
-                tmpV32.y = 130f;
+                tmpArrowV3.y = 130f;
             }
-            else if (tmpV32.y < -130f)
+            else if (tmpArrowV3.y < -130f)
             {
-                tmpV32.y = -130f;
+                tmpArrowV3.y = -130f;
             }
-            ThisRTF.localPosition = tmpV32;
+            ThisRTF.localPosition = tmpArrowV3;
             //得到箭头旋转 //Get the arrow to rotate
             if (tmpVector3.x > 0)
             {
                 // Vector3.Angle is unsigned, so the sign is chosen from which side the target lies
                 // on.
-                HintRotation.rotation = Quaternion.Euler(0f, 0f, -Vector3.Angle(tmpVector3 - tmpV32, ThisRTF.up));
+                HintRotation.rotation = Quaternion.Euler(0f, 0f, -Vector3.Angle(tmpVector3 - tmpArrowV3, ThisRTF.up));
             }
             else
             {
-                HintRotation.rotation = Quaternion.Euler(0f, 0f, Vector3.Angle(tmpVector3 - tmpV32, ThisRTF.up));
+                HintRotation.rotation = Quaternion.Euler(0f, 0f, Vector3.Angle(tmpVector3 - tmpArrowV3, ThisRTF.up));
             }
             this.gameObject.SetActive(true);
         }

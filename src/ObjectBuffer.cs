@@ -137,15 +137,15 @@ public class ObjectBuffer : MonoBehaviour
     /// <summary>
     /// Unknown prefabs only print a message and return null.
     /// </summary>
-    public static GameObject InstantiateObject(GameObject objectIndex, Vector3 pos, Quaternion mRotation)
+    public static GameObject InstantiateObject(GameObject prefab, Vector3 pos, Quaternion mRotation)
     {
         GameObject tempObj = null;
 
         for (int i = 0; i < Hashs.Length; i++)
         {
-            if (Hashs[i].ContainsKey(objectIndex))        //hashT[key](查看hash.key是否包含objectIndex)
+            if (Hashs[i].ContainsKey(prefab))        //hashT[key](查看hash.key是否包含prefab)
             {
-                tempObj = Self.BufferTypes[i].Buffers[(int)Hashs[i][objectIndex]].GetGameObject();   //返回对象的实体[查找[obj 和index的关系]]
+                tempObj = Self.BufferTypes[i].Buffers[(int)Hashs[i][prefab]].GetGameObject();   //返回对象的实体[查找[obj 和index的关系]]
                 if (tempObj.tag == "UI")
                 {
                     // UI pools map the world position through the main camera into UI camera
@@ -165,7 +165,7 @@ public class ObjectBuffer : MonoBehaviour
                 return tempObj;
             }
         }
-        print(objectIndex + " is null");
+        print(prefab + " is null");
         return tempObj;
 
     }

@@ -283,11 +283,11 @@ public class Protege : MonoBehaviour
     {
         // Projects the world anchor through the main camera, then back through the UI camera; z is
         // fixed at 1 so the bar sits at a constant depth in front of that camera.
-        Vector3 screen = Camera.main.WorldToScreenPoint(HpPointTF.position);
-        screen = UIManager.Self.UICamera.ScreenToWorldPoint(screen);
-        screen.z = 1;
+        Vector3 tempV3 = Camera.main.WorldToScreenPoint(HpPointTF.position);
+        tempV3 = UIManager.Self.UICamera.ScreenToWorldPoint(tempV3);
+        tempV3.z = 1;
 
-        HpParentRTF.position = screen;
+        HpParentRTF.position = tempV3;
     }
 
 

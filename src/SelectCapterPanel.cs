@@ -59,15 +59,15 @@ public class SelectCapterPanel : MonoBehaviour {
         MainCapters = new MainCapterClass[MainCapterParentRTF.childCount];
         for (int i = 0; i < MainCapters.Length; i++) {
             MainCapters[i] = new MainCapterClass();
-            Transform theObj = MainCapterParentRTF.GetChild(i);
+            Transform theTF = MainCapterParentRTF.GetChild(i);
             // Copy the loop index so each listener captures its own chapter number instead of the
             // shared loop variable.
             int DelegateI = i;
             //点击最大的按钮
-            MainCapters[i].CapterBigBtn = theObj.GetChild(0).GetComponent<Button>();
+            MainCapters[i].CapterBigBtn = theTF.GetChild(0).GetComponent<Button>();
             MainCapters[i].CapterBigBtn.onClick.AddListener(delegate() { SelectMainCapter(DelegateI); });
             //点击最小的按钮
-            MainCapters[i].CapterSmallBtn = theObj.GetChild(1).GetComponent<Button>();
+            MainCapters[i].CapterSmallBtn = theTF.GetChild(1).GetComponent<Button>();
             MainCapters[i].CapterSmallBtn.onClick.AddListener(delegate() { SelectMainCapter(DelegateI); });
             // Assumes ChapterScripts has at least as many entries as MainCapterParentRTF has
             // children, or this indexing throws.
@@ -264,16 +264,16 @@ public class SelectCapterPanel : MonoBehaviour {
                     int theRandomI = Random.Range(0, PointNum);
                     for (int z = 0; z < PointNum; z++)
                     {
-                        bool Rang = false;
+                        bool IsUsed = false;
                         for (int z2 = 0; z2 < DataManager.Self.SaveBranchCapters.Length; z2++)
                         {
                             if (theRandomI == DataManager.Self.SaveBranchCapters[z2].PointI)
                             {
-                                Rang = true;
+                                IsUsed = true;
                                 break;
                             }
                         }
-                        if (Rang)
+                        if (IsUsed)
                         {
                             theRandomI++;
                             if (theRandomI == PointNum)
@@ -292,16 +292,16 @@ public class SelectCapterPanel : MonoBehaviour {
                     theRandomI = Random.Range(0, LevelNum);
                     for (int z = 0; z < LevelNum; z++)
                     {
-                        bool Rang = false;
+                        bool IsUsed = false;
                         for (int z2 = 0; z2 < DataManager.Self.SaveBranchCapters.Length; z2++)
                         {
                             if (theRandomI == DataManager.Self.SaveBranchCapters[z2].LevelI)
                             {
-                                Rang = true;
+                                IsUsed = true;
                                 break;
                             }
                         }
-                        if (Rang)
+                        if (IsUsed)
                         {
                             theRandomI++;
                             if (theRandomI == LevelNum)

@@ -69,10 +69,10 @@ public class UIManager : MonoBehaviour {
             ImageNumbers[i] = number % 10;
             number /= 10;
         }
-        bool IsHaveBool = false;
+        bool IsDigitShown = false;
         for (int i = 0; i < ImageNumbers.Length; i++) {
-            if (ImageNumbers[i] > 0 || isShowZero || IsHaveBool) {
-                IsHaveBool = true;
+            if (ImageNumbers[i] > 0 || isShowZero || IsDigitShown) {
+                IsDigitShown = true;
                 images[i].sprite = GetnumberSprite(numSpriteType, ImageNumbers[i]);
 
                 // With isCell the image's parent is toggled instead, so its frame hides along with

@@ -577,15 +577,15 @@ public class Zombie : MonoBehaviour {
 
 	public void SetCriticalObj() {
 		if (CurHP > 0) {
-			Vector3 CopyV3 = ThisTF.position;
+			Vector3 TempCriticalV3 = ThisTF.position;
 
-			CopyV3.y = 1.2f;
+			TempCriticalV3.y = 1.2f;
 
 			// Moves the critical text 2 units toward the camera so it draws in front of the zombie
 			// model.
-			CopyV3 += (Camera.main.transform.position - CopyV3).normalized * 2f;
+			TempCriticalV3 += (Camera.main.transform.position - TempCriticalV3).normalized * 2f;
 
-			ObjectBuffer.InstantiateObject(DataManager.Self.CriticalTextObj, CopyV3, Quaternion.identity);
+			ObjectBuffer.InstantiateObject(DataManager.Self.CriticalTextObj, TempCriticalV3, Quaternion.identity);
 		}
 	}
 
@@ -621,15 +621,15 @@ public class Zombie : MonoBehaviour {
 	}
 
 	void SetHpUiPosition() {
-		Vector3 CopyVector3 = Camera.main.WorldToScreenPoint(HPPointTF.position);
+		Vector3 TempHpUiV3 = Camera.main.WorldToScreenPoint(HPPointTF.position);
 
 		// Converts the zombie's world position into the UI camera's space. The fixed z value keeps
 		// the bar on the UI plane.
-		CopyVector3 = UIManager.Self.UICamera.ScreenToWorldPoint(CopyVector3);
+		TempHpUiV3 = UIManager.Self.UICamera.ScreenToWorldPoint(TempHpUiV3);
 
-		CopyVector3.z = 1f;
+		TempHpUiV3.z = 1f;
 
-		HpParentRTF.transform.position = CopyVector3;
+		HpParentRTF.transform.position = TempHpUiV3;
 	}
 
 	public Transform HPPointTF;

@@ -211,17 +211,17 @@ public class GameWinPanel : MonoBehaviour
         // zero.
         if (DataManager.CurChapterType == ChapterTypeEnum.Main)
         {
-            TempCoin = MainChapterRewards[(int)DataManager.CurZombieLevel].CoinNum +
-                MainChapterRewards[(int)DataManager.CurZombieLevel].CoinUpWithStarNum * NewPassMissionNum;
-            TempExp = MainChapterRewards[(int)DataManager.CurZombieLevel].ExpNum +
-                MainChapterRewards[(int)DataManager.CurZombieLevel].ExpUpWithStarNum * NewPassMissionNum;
+            TempCoin = MainChapterRewards[DataManager.CurZombieLevel].CoinNum +
+                MainChapterRewards[DataManager.CurZombieLevel].CoinUpWithStarNum * NewPassMissionNum;
+            TempExp = MainChapterRewards[DataManager.CurZombieLevel].ExpNum +
+                MainChapterRewards[DataManager.CurZombieLevel].ExpUpWithStarNum * NewPassMissionNum;
         }
         else if (DataManager.CurChapterType == ChapterTypeEnum.Branch)
         {
-            TempCoin = BranchChapterRewards[(int)DataManager.CurZombieLevel].CoinNum +
-                BranchChapterRewards[(int)DataManager.CurZombieLevel].CoinUpWithStarNum * NewPassMissionNum;
-            TempExp = BranchChapterRewards[(int)DataManager.CurZombieLevel].ExpNum +
-                BranchChapterRewards[(int)DataManager.CurZombieLevel].ExpUpWithStarNum * NewPassMissionNum;
+            TempCoin = BranchChapterRewards[DataManager.CurZombieLevel].CoinNum +
+                BranchChapterRewards[DataManager.CurZombieLevel].CoinUpWithStarNum * NewPassMissionNum;
+            TempExp = BranchChapterRewards[DataManager.CurZombieLevel].ExpNum +
+                BranchChapterRewards[DataManager.CurZombieLevel].ExpUpWithStarNum * NewPassMissionNum;
         }
         DataManager.Self.SaveCoin += TempCoin;
         CoinText.text = TempCoin.ToString();

@@ -62,8 +62,7 @@ public class LoadPanel : MonoBehaviour
 
         // Waits one frame so the reset bar and tip are drawn before loading starts.
         yield return new WaitForEndOfFrame();
-        AsyncOperation SceneAsyncOperation = new AsyncOperation();
-        SceneAsyncOperation = Application.LoadLevelAsync(SceneName);
+        AsyncOperation SceneAsyncOperation = Application.LoadLevelAsync(SceneName);
         while (!SceneAsyncOperation.isDone)
         {
             ToProgress = SceneAsyncOperation.progress;

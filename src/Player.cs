@@ -759,8 +759,8 @@ public class Player : MonoBehaviour
 		if (DataManager.Self.IsGameWin || IsBuffShield || IsCelebrate || (int)CurHP <= 0) {
 			return;
 		}
-		// Only chapter level 0 of chapter type 0 has every hit clamped to 1 damage.
-		if (DataManager.CurChapterLevel == 0 && DataManager.CurChapterType == 0) {
+		// Only the first main chapter has every hit clamped to 1 damage.
+		if (DataManager.CurChapterLevel == 0 && DataManager.CurChapterType == ChapterTypeEnum.Main) {
 			attack = 1;
 		}
 		CurHP = (int)CurHP - attack;

@@ -41,7 +41,7 @@ public class ZombieSkill : MonoBehaviour {
         {
             // The hit also applies a speed debuff with 0.7 and 4 as arguments.
             Player.Self.SetDeBuffSpeed(0.7f, 4);
-            Player.Self.GetComponent<Player>().ReceiveAttack(CurAttack);
+            Player.Self.ReceiveAttack(CurAttack);
         }
     }
 }

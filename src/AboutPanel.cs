@@ -11,7 +11,8 @@ public class AboutPanel : MonoBehaviour
     {
         ReturnBtn.onClick.AddListener(SetRenturn);
 
-        // Store text is only requested on Android; elsewhere the text set in the scene stays.
+        // The about text is only requested from the SDK on Android; elsewhere the text set in the
+        // scene stays.
         if(Application.platform == RuntimePlatform.Android)
         {
             AboutText.text = Payment.Self.GetAbout();

@@ -547,7 +547,7 @@ public class BagPanel : MonoBehaviour
             }
 
         }
-        // The Player.Self check comes first, so nothing is resumed outside a level.
+        // Player.Self is null outside a level, so nothing is resumed there.
         if (!DataManager.IsGamePause && Player.Self && !Player.Self.IsCelebrate)
         {
             Time.timeScale = 1;

@@ -24,7 +24,7 @@ public class BulletShell : MonoBehaviour {
         if (relativeForce)
         {
             // Each axis is drawn uniformly from value ± deviation; e.g. x = 5, xDeviation = 1
-            // gives a force in [4, 5] per Random.Range's float bounds.
+            // gives a force in [4, 6].
             thisRigidbody.AddRelativeForce(Random.Range(x - xDeviation, x + xDeviation), Random.Range(y - yDeviation, y + yDeviation), Random.Range(z - zDeviation, z + zDeviation));
         }
         if (!relativeForce)

@@ -94,8 +94,7 @@ public class ChapterManager : MonoBehaviour {
             Protege.ThisTF.position = GameObject.Find("ProtegeStartPoint").transform.position;
         }
         this.TempPropTime = Random.Range(this.ChapterScripts[this.Level].PropMinTime, this.ChapterScripts[this.Level].PropMaxTime);
-        // Sum of all pickup weights; SetProp draws in [0, sum), so a zero sum always yields the
-        // first pickup type.
+        // Sum of all pickup weights; SetProp draws in [0, sum), so a zero sum spawns no pickup.
         this.AllPropWeight = this.ChapterScripts[this.Level].PropWeight.Bomb
                     + this.ChapterScripts[this.Level].PropWeight.Bullet
                     + this.ChapterScripts[this.Level].PropWeight.Gear
@@ -179,7 +178,7 @@ public class ChapterManager : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Counted up front so no further wave spawns during the 3-second warning before the boss
+    /// The boss is counted toward AllZombieNumber as soon as the 3-second warning starts, before it
     /// appears.
     /// </summary>
     private IEnumerator SetZombieBoss()
@@ -370,8 +369,7 @@ public class ChapterManager : MonoBehaviour {
                     }
                     break;
                 case MissionTypeEnum.PlayerHpPercentMore:
-                    // Integer maths if the HP fields are integers: e.g. 49 of 100 gives 49,
-                    // checked against the mission percent.
+                    // Integer maths: e.g. 149 of 300 gives 49, checked against the mission percent.
                     if (Player.Self.CurHP * 100 / Player.Self.MaxHP >= this.ChapterScripts[this.Level].Missions[i].Number)
                     {
                         this.SetMissionPassData(i);

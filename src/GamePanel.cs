@@ -342,8 +342,6 @@ public class GamePanel : MonoBehaviour {
 		//角色血量
 		if (HP != (int)Player.Self.CurHP) {
 			HP = (int)Player.Self.CurHP;
-			// HP is truncated to int before dividing, so the bar moves in whole points: 37.8 of
-			// 100 shows 0.37.
 			HPImage.fillAmount = (float)(int)Player.Self.CurHP / (float)Player.Self.MaxHP;
 		}
 		//角色经验
@@ -468,9 +466,7 @@ public class GamePanel : MonoBehaviour {
 		TempPropHintTime = 1;
 		RandomPropMaskImage.fillAmount = 1;
 		// Weighted pick: a roll in [0, total) has each weight subtracted in turn and the first to
-		// go negative wins. With weights 10, 20, 30, a roll of 25 gives the second entry. If the
-		// listed weights sum below the total, high rolls give nothing while cost and cooldown
-		// still apply.
+		// go negative wins. With weights 10, 20, 30, a roll of 25 gives the second entry.
 		int RandomWeight = Random.Range(0, DataManager.CurChapterManagerScript.AllPropWeight);
 		int CurChapterI = DataManager.CurChapterLevel;
 		RandomWeight -= DataManager.CurChapterManagerScript.ChapterScripts[CurChapterI].PropWeight.Bomb;

@@ -19,8 +19,8 @@ public class Joystick : MonoBehaviour {
             Vector3 rayPos = Player.ThisTF.position;
             rayPos.y = DataManager.CheckAttackMaskY;
             RaycastHit hit;
-            // The engine's collision stops the player at buildings and walls: the step ends the
-            // player's radius (0.5) short of them.
+            // The step stops at Scene colliders (buildings and walls), the player's radius (0.5)
+            // short of them.
             if (Physics.Raycast(rayPos, MoveDirection, out hit, step + 0.5f, 1 << LayerMask.NameToLayer("Scene"))) {
                 step = Mathf.Max(0, hit.distance - 0.5f);
             }

@@ -303,8 +303,9 @@ public class Player : MonoBehaviour
 			break;
 
 		case PlayerStateTypeEnum.Celebrate:
-			// When the player did not win, the time scale and camera zoom set in SetCelebrate are
-			// restored here.
+			// The animator runs on unscaled time while the game is frozen for the celebration. When
+			// it ends, a win pauses the game; otherwise the time scale and camera zoom set in
+			// SetCelebrate are restored.
 			if (IsAnimatorNormal) {
 				ThisAnimator.updateMode = AnimatorUpdateMode.UnscaledTime;
 				IsAnimatorNormal = false;
@@ -690,7 +691,7 @@ public class Player : MonoBehaviour
 
 	public void SetGunLight ()
 	{
-		// The gun light flash is skipped while the hurt flash is running. Later shots only reset
+		// The gun light flash is skipped while the hurt flash is running; a shot then only resets
 		// its 0.05s timer.
 		if (MaterialChangeTime <= 0) {
 			GunLightObj.SetActive (true);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Rotating menu preview of the player that cycles reload, punch, celebrate and walk animations on
+/// Rotating menu preview of the player that cycles reload or punch, and walk, animations on
 /// timers.
 /// </summary>
 public class PlayerModel : MonoBehaviour

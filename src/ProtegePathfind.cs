@@ -18,7 +18,7 @@ public class ProtegePathfind : MonoBehaviour
 
     /// <summary>
     /// Movement only runs while the player is out of range and the companion lives; on arrival
-    /// the body keeps its last rotation.
+    /// only the 3-second ResetDirection still turns the body.
     /// </summary>
     void Update()
     {

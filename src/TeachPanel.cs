@@ -70,7 +70,7 @@ public class TeachPanel : MonoBehaviour {
 
     private void OnDisable() {
         // Restores pause state: resumes unless the player is celebrating, and clears the pause
-        // flag only if time ends up at normal speed.
+        // flag if time is at normal speed now or was when the overlay opened.
         if (Time.timeScale == 1) {
             DataManager.IsGamePause = false;
         } else {

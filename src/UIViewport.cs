@@ -3,7 +3,8 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// This script, post-process style, takes another camera's output as its input.
+/// Restricts this camera's rendering to the part of the screen between the topLeft and
+/// bottomRight objects, as seen by sourceCamera.
 /// </summary>
 
 [ExecuteInEditMode]

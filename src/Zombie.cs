@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Pooled enemy driven by a per-frame state machine (Climb, Idle, Move, Hurt, Attack, Dead). Pooled
-/// objects are reused, so OnEnable and OnDisable must reset every piece of per-life state.
+/// objects are reused, so OnEnable and OnDisable reset the per-life state (HP, attack, speed,
+/// target, violent and boss flags).
 /// </summary>
 public class Zombie : MonoBehaviour {
 	public AttackClass[] Attacks;
@@ -112,10 +113,10 @@ public class Zombie : MonoBehaviour {
 
 	void OnDisable() {
 		IsViolent = false;
-		// IsBoss is cleared on disable, so whoever spawns a boss must set it again after every
-		// reuse.
 		ViolentEffect.SetActive(false);
 
+		// IsBoss is cleared on disable, so whoever spawns a boss must set it again after every
+		// reuse.
 		IsBoss = false;
 
 		IsAttact = false;
@@ -165,8 +166,7 @@ public class Zombie : MonoBehaviour {
 					ZombieStateType = ZombieStateEnum.Hurt;
 				} else if (IsAttact && TempAttackCD <= 0 && !IsAttactMask) {
 					// Animator speed parameters are ratios. With AttackCD 2 and a violent
-					// CurAttackCD of 1.4 this gives 1.4/4 = 0.35. CurMoveSpeed must stay non-zero
-					// or the MoveSpeed ratio divides by zero.
+					// CurAttackCD of 1.4 this gives 1.4/4 = 0.35.
 					ThisAnimator.SetFloat("AttackCD", CurAttackCD / (AttackCD * 2));
 					ThisAnimator.SetInteger("Attack", AttackI);
 
@@ -180,7 +180,8 @@ public class Zombie : MonoBehaviour {
 				break;
 			case ZombieStateEnum.Move:
 				// Only pushes the speed ratio to the animator when it changes, because slows and
-				// violent mode alter CurMoveSpeed at runtime.
+				// violent mode alter CurMoveSpeed at runtime. CurMoveSpeed must stay non-zero or
+				// the ratio divides by zero.
 				if (lastMoveSpeed != CurMoveSpeed) {
 					lastMoveSpeed = CurMoveSpeed;
 
@@ -324,8 +325,8 @@ public class Zombie : MonoBehaviour {
 			tempHurtTime -= DataManager.DeltaTime;
 		}
 
-		// A normal zombie's floating health bar lives for 2 s after the last hit and follows the
-		// zombie until it is released.
+		// A normal zombie's floating health bar lives for 2 s after the hit that showed it and
+		// follows the zombie until it is released.
 		if (!IsBoss && TempHPTime > 0) {
 			TempHPTime -= DataManager.DeltaTime;
 

@@ -54,8 +54,8 @@ public class ZombieEffect : MonoBehaviour {
 
 						break;
 					case EffectTypeEnum.Speed:
-						// A slow always sets speed to 0.7 of normal. BuffTime and BuffCD come from
-						// the prefab.
+						// A slow always multiplies speed by 0.7, for BuffTime seconds from the
+						// prefab; BuffCD is not used by a slow.
 						Player.Self.SetDeBuffSpeed(0.7f, BuffTime);
 
 						break;

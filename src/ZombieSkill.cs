@@ -39,7 +39,7 @@ public class ZombieSkill : MonoBehaviour {
         // hit.
         if (Vector3.Distance(Player.ThisTF.position, ThisTF.position) < EffectDistance)//判定程度
         {
-            // The hit also applies a speed debuff with 0.7 and 4 as arguments.
+            // The hit also slows the player to 0.7 of their speed for 4 s.
             Player.Self.SetDeBuffSpeed(0.7f, 4);
             Player.Self.ReceiveAttack(CurAttack);
         }

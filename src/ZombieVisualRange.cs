@@ -32,7 +32,7 @@ public class ZombieVisualRange : MonoBehaviour {
         }
         else if (LayerMask.LayerToName(other.gameObject.layer) == "Protege")
         {
-            // Seeing the protected character overrides any current target, including the player.
+            // Unless attacking, seeing the protected character overrides any current target, including the player.
             if (!ZombieScript.IsAttact && ZombieScript.TargetTF != Protege.ThisTF)
             {
                 ZombieScript.TargetTF = Protege.ThisTF;
